@@ -1,0 +1,13 @@
+using EltaTo.iOS.Resources;
+using UIKit;
+
+namespace EltaTo.iOS.Extensions
+{
+    public static class StringExtension
+    {
+        /// <summary>
+        /// Shared bold text attributes for string helpers.
+        /// </summary>
+        private static UIStringAttributes _boldAttributes;
+    }
+}

@@ -1,0 +1,14 @@
+using EltaTo.Models;
+
+namespace EltaTo.Interfaces
+{
+	/// <summary>
+	/// Schedules and cancels on-device notifications tied to a transaction receipt.
+	/// </summary>
+	public interface INotificationService
+	{
+		void CreateLocalNotification(TransactionReceipt receipt);
+		void RemoveLocalNotification(TransactionReceipt receipt);
+		void RemoveAllLocalNotifications();
+	}
+}
