@@ -52,6 +52,7 @@ namespace EltaTo
 		public const string URL_APP_CONFIG = "/api/config/dcuber/";
 		public const string APP_SERVER_VERSION = "3";
 		public const string APP_CACHE_FILE_PREFIX = "com.drugs.app.";
+		public const string APPLICATION_ID = "com.drugs.app";
 		public const string APP_DOMAIN = ".medref.example";
 		/// <summary>
 		/// Regular expression alternatives; a URL matching any of the three is excluded from

@@ -66,6 +66,10 @@ namespace EltaTo
 
 		public IContentManager ContentManager
 		{
+			get
+			{
+				return _contentManager;
+			}
 			set
 			{
 				_contentManager = value;
@@ -129,6 +133,10 @@ namespace EltaTo
 
 		public bool IsProfessional
 		{
+			get
+			{
+				return ProfessionalSetting != null && ProfessionalSetting.Value;
+			}
 			set
 			{
 				if(ProfessionalSetting != null)
@@ -140,6 +148,10 @@ namespace EltaTo
 
 		public bool IsProfessionalSet
 		{
+			get
+			{
+				return Preferences.Get(KEY_IS_PROFESSIONAL_SET, IsProfessionalSetDefault);
+			}
 			set
 			{
 				Preferences.Set(KEY_IS_PROFESSIONAL_SET, value);
@@ -216,14 +228,18 @@ namespace EltaTo
 				_savingSearchSetting = value;
 				if(this._savingSearchSetting != null)
 				{
-					// Starts from the stats-sharing default (false), not a saved-search default.
-					_savingSearchSetting.Value = IsSharingStatsDefault;
+					// Starts from the stored choice.
+					_savingSearchSetting.Value = Preferences.Get(KEY_IS_SAVING_SEARCH, IsSavingSearchDefault);
 				}
 			}
 		}
 
 		public bool IsSavingSearch
 		{
+			get
+			{
+				return SavingSearchSetting != null && SavingSearchSetting.Value;
+			}
 			set
 			{
 				if(SavingSearchSetting != null)
@@ -242,14 +258,17 @@ namespace EltaTo
 			set
 			{
 				_sharingStatsSetting = value;
-				// Attaching a new switch resets it to the default rather than keeping its prior
-				// value.
-				IsSharingStats = IsSharingStatsDefault;
+				// Attaching a new switch starts it from the stored choice.
+				IsSharingStats = Preferences.Get(KEY_IS_SHARING_STATS, IsSharingStatsDefault);
 			}
 		}
 
 		public bool IsSharingStats
 		{
+			get
+			{
+				return SharingStatsSetting != null && SharingStatsSetting.Value;
+			}
 			set
 			{
 				if (SharingStatsSetting != null)
@@ -261,6 +280,10 @@ namespace EltaTo
 
 		public string NotificationToken
 		{
+			get
+			{
+				return Preferences.Get(KEY_NOTIFICATION_TOKEN, NotificationTokenDefault);
+			}
 			set
 			{
 				Preferences.Set(KEY_NOTIFICATION_TOKEN, value);
@@ -300,12 +323,16 @@ namespace EltaTo
 			set
 			{
 				_screenSecuredSetting = value;
-				IsScreenSecured = IsScreenSecuredDefault;
+				IsScreenSecured = Preferences.Get(KEY_IS_SCREEN_SECURED, IsScreenSecuredDefault);
 			}
 		}
 
 		public bool IsScreenSecured
 		{
+			get
+			{
+				return ScreenSecuredSetting != null && ScreenSecuredSetting.Value;
+			}
 			set
 			{
 				if (ScreenSecuredSetting != null)
@@ -317,6 +344,10 @@ namespace EltaTo
 
 		public bool HasAdTrackingBeenRequested
 		{
+			get
+			{
+				return Preferences.Get(KEY_APP_HAS_AD_TRACKING_REQUESTED, AdTrackingRequestedDefault);
+			}
 			set
 			{
 				Preferences.Set(KEY_APP_HAS_AD_TRACKING_REQUESTED, value);
@@ -368,6 +399,10 @@ namespace EltaTo
 
 		public string AdFreeProductId
 		{
+			get
+			{
+				return Preferences.Get(KEY_AD_FREE_PRODUCTID, string.Empty);
+			}
 			set
 			{
 				Preferences.Set(KEY_AD_FREE_PRODUCTID, value);				
@@ -386,6 +421,10 @@ namespace EltaTo
 
 		public bool HasReviewed
 		{
+			get
+			{
+				return Preferences.Get(KEY_HAS_REVIEWED, HasReviewedDefault);
+			}
 			set
 			{
 				Preferences.Set(KEY_HAS_REVIEWED, value);
@@ -394,6 +433,10 @@ namespace EltaTo
 
 		public bool IgnoreAppReview
 		{
+			get
+			{
+				return Preferences.Get(KEY_IGNORE_REVIEW, IsIgnoreReviewDefault);
+			}
 			set
 			{
 				Preferences.Set(KEY_IGNORE_REVIEW, value);
@@ -402,6 +445,10 @@ namespace EltaTo
 
 		public int AppOpenedCountForReview
 		{
+			get
+			{
+				return Preferences.Get(KEY_APP_OPENED_SINCE_REVIEW_DIALOG, AppOpenedCount);
+			}
 			set
 			{
 				// Counts above 5 wrap to 0, restarting the cycle toward the next prompt.
@@ -438,7 +485,7 @@ namespace EltaTo
 
 		public JObject UserDetail
 		{
-			private get
+			get
 			{
 				return _userDetail;
 			}
@@ -471,6 +518,10 @@ namespace EltaTo
 
 		public string UserGuid
 		{
+			get
+			{
+				return Preferences.Get("dcuserguid", (string)null);
+			}
 			set
 			{
 				Preferences.Set("dcuserguid", value);
@@ -479,6 +530,10 @@ namespace EltaTo
 
 		public Constants.NotificationPlatform NotificationPlatform
 		{
+			get
+			{
+				return _notificationPlatform;
+			}
 			set
 			{
 				_notificationPlatform = value;
@@ -595,6 +650,10 @@ namespace EltaTo
 
 		public TextSetting VersionSetting
 		{
+			get
+			{
+				return _versionSetting;
+			}
 			set
 			{
 				_versionSetting = value;
@@ -624,17 +683,20 @@ namespace EltaTo
 			{
 				if (this._applicationSettings == null)
 				{
-					this._applicationSettings = new List<ApplicationSetting>();
+					// Every row first; the loops below then put them in section order.
+					this._applicationSettings = CreateApplicationSettings();
+					int created = this._applicationSettings.Count;
 
-					// Runs with the list still empty, so nothing is copied here.
-					this.VersionSetting = null;
+					// Copies the version text into the feedback rows.
+					this.VersionSetting = _versionSetting;
 
-					// Section getters filter this same list, which is still empty at this point,
-					// so these loops add nothing.
+					// Section getters filter this same list, so each section's rows are appended
+					// in turn and the unordered ones removed after.
 					this.Upgradesettings.ForEach(usv => this._applicationSettings.Add(usv));
 					this.ProfileSettings.ForEach(usv => this._applicationSettings.Add(usv));
 					this.FeedBacksettings.ForEach(usv => this._applicationSettings.Add(usv));
 					this.AboutSettings.ForEach(usv => this._applicationSettings.Add(usv));
+					this._applicationSettings.RemoveRange(0, created);
 				}
 
 				return this._applicationSettings;
@@ -787,8 +849,39 @@ namespace EltaTo
 			bool _isHideForAnonymous;
 			bool _isHideForAuthenticated;
 			SettingProperty _propertyType;
+			string _name;
+
+			public const string KEEP_SCREEN_LOCK_NAME = "keepscreenlock";
+			public const string IS_PREMIUM_ENABLED_NAME = "premiumenabled";
+			public const string IS_LOCKED_NAME = "pinprotected";
+			public const string IS_NOTIFICATION_NAME = "notifications";
 
 			public abstract ApplicationSetting CreateCopy();
+
+			/// <summary>
+			/// The preference key of a switch; a row without one is named by its description.
+			/// </summary>
+			public string Name
+			{
+				get { return _name ?? Description; }
+				set { _name = value; }
+			}
+
+			protected bool HasName => _name != null;
+
+			/// <summary>
+			/// The row's number in the settings list.
+			/// </summary>
+			public int ID { get; set; }
+
+			public string DisplayName => Description;
+
+			public string GetOnOffString(bool isOn) => isOn ? "On" : "Off";
+
+			/// <summary>
+			/// Rows without an on/off state have nothing to change.
+			/// </summary>
+			public virtual void OnSelected(bool isSelected) { }
 
 			public virtual SettingsSectionType SectionType
 			{
@@ -936,7 +1029,19 @@ namespace EltaTo
 				set
 				{
 					_value = value;
+					// A named switch keeps its state in the preferences.
+					if (HasName)
+					{
+						Preferences.Set(Name, value);
+					}
 				}
+			}
+
+			public bool IsEnabled => Value;
+
+			public override void OnSelected(bool isSelected)
+			{
+				Value = isSelected;
 			}
 
 			public override ApplicationSetting CreateCopy()

@@ -9,8 +9,7 @@ namespace EltaTo
 {
     /// <summary>
     /// Members are kept for the linker and only properties marked JsonProperty are read from JSON;
-    /// the setters are write-only so the raw values are reachable only through Url, Icon and
-    /// CleanLabel.
+    /// the raw url and icon values are reachable only through Url, Icon and CleanLabel.
     /// </summary>
     [Preserve(AllMembers = true)]
     [JsonObject(MemberSerialization.OptIn)]
@@ -36,13 +35,19 @@ namespace EltaTo
         #region properties
 
         [JsonProperty("id")]
-        public int ID { set { _id = value; } }
+        public int Id { get { return _id; } set { _id = value; } }
+
+        [JsonProperty("name")]
+        public string Name { get; set; }
+
+        [JsonProperty("isAppSpecific")]
+        public bool IsAppSpecific { get; set; }
 
         [JsonProperty("label")]
-        public string Label { set { _label = value; } }
+        public string Label { get { return _label; } set { _label = value; } }
 
         [JsonProperty("description")]
-        public string Description { set { _description = value; } }
+        public string Description { get { return _description; } set { _description = value; } }
 
         [JsonProperty("url")]
         public string SubUrl { set { _subUrl = value; } }
@@ -51,16 +56,16 @@ namespace EltaTo
         public string RemoteIcon { set { _remoteIcon = value; } }
 
         [JsonProperty("isNew")]
-        public bool IsNew { set { _isNew = value; } }
+        public bool IsNew { get { return _isNew; } set { _isNew = value; } }
 
         [JsonProperty("localIcon")]
         public string SubIcon { set { _subIcon = value; } }
 
         [JsonProperty("ordinalConsumer")]
-        public int OrdinalConsumer { set { _ordinalConsumer = value; } }
+        public int OrdinalConsumer { get { return _ordinalConsumer; } set { _ordinalConsumer = value; } }
 
         [JsonProperty("ordinalProfessional")]
-        public int OrdinalProfessional { set { _ordinalProfessional = value; } }
+        public int OrdinalProfessional { get { return _ordinalProfessional; } set { _ordinalProfessional = value; } }
 
         public string Url
         {
@@ -120,7 +125,7 @@ namespace EltaTo
             get
             {
                 var regex = new Regex(@"\\u([0-9A-F]{4})", RegexOptions.IgnoreCase);
-                return regex.Replace(_label, match => string.Empty + (char)Convert.ToInt16(match.Groups[1].Value, 16));
+                return regex.Replace(_label ?? _description ?? string.Empty, match => string.Empty + (char)Convert.ToInt16(match.Groups[1].Value, 16));
             }
         }
 

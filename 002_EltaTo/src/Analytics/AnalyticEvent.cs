@@ -72,6 +72,7 @@ namespace EltaTo.Analytics
         /// </summary>
         public string CategoryName
         {
+            get { return _category; }
             set { _category = value; }
         }
 
@@ -80,6 +81,7 @@ namespace EltaTo.Analytics
         /// </summary>
         public string Action
         {
+            get { return _action; }
             set { _action = value; }
         }
 
@@ -88,6 +90,7 @@ namespace EltaTo.Analytics
         /// </summary>
         public string Label
         {
+            get { return _label; }
             set { _label = value; }
         }
 
@@ -96,6 +99,7 @@ namespace EltaTo.Analytics
         /// </summary>
         public long? Value
         {
+            get { return _value; }
             set { _value = value; }
         }
 

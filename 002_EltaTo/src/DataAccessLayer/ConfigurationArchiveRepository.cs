@@ -43,8 +43,7 @@ namespace EltaTo.DataAccessLayer
         /// <returns>Task&lt;ConfigurationArchive&gt;.</returns>
         public async Task<ConfigurationArchive> Save(ConfigurationArchive item)
         {
-            // Always completes with null.
-            return null;
+            return await Database.PolledDb.SaveAsync(item).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -54,8 +53,8 @@ namespace EltaTo.DataAccessLayer
         /// <returns>Task&lt;System.Int32&gt;.</returns>
         public async Task<int> LastId(bool local = false)
         {
-            // Always completes with -1, whatever the local flag.
-            return -1;
+            var last = await Database.PolledDb.Table<ConfigurationArchive>().OrderByDescending(i => i.Id).FirstOrDefaultAsync().ConfigureAwait(false);
+            return last?.Id ?? 0;
         }
 
         /// <summary>
@@ -66,8 +65,7 @@ namespace EltaTo.DataAccessLayer
         /// <returns>Task&lt;ConfigurationArchive&gt;.</returns>
         public async Task<ConfigurationArchive> GetById(int id, bool local = false)
         {
-            // Always completes with null for any id.
-            return null;
+            return await Database.PolledDb.FindAsync<ConfigurationArchive>(id).ConfigureAwait(false);
         }
     }
 }

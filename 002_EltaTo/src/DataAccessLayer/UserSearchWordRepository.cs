@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using EltaTo.Constants;
+using static EltaTo.Constants;
 using EltaTo.Models;
 
 namespace EltaTo.DataAccessLayer
@@ -44,8 +44,7 @@ namespace EltaTo.DataAccessLayer
         /// <returns></returns>
         public async Task<UserSearchWord> Save(UserSearchWord item)
         {
-            // Always completes with null.
-            return null;
+            return await Database.PolledDb.SaveAsync(item).ConfigureAwait(false);
         }
 
         /// <summary>
@@ -56,8 +55,8 @@ namespace EltaTo.DataAccessLayer
         /// <returns></returns>
         public async Task<int> LastIdByUser(string username, bool local = false)
         {
-            // Always completes with -1, whatever the username or the local flag.
-            return -1;
+            var last = await Database.PolledDb.Table<UserSearchWord>().Where(i => i.UserId == username).OrderByDescending(i => i.Id).FirstOrDefaultAsync().ConfigureAwait(false);
+            return last?.Id ?? 0;
         }
 
         /// <summary>
@@ -68,8 +67,7 @@ namespace EltaTo.DataAccessLayer
         /// <returns></returns>
         public async Task<int> CountByUser(string username, bool local = false)
         {
-            // Always completes with -1, whatever the username or the local flag.
-            return -1;
+            return await Database.PolledDb.Table<UserSearchWord>().Where(i => i.UserId == username).CountAsync().ConfigureAwait(false);
         }
 
         /// <summary>
@@ -80,9 +78,7 @@ namespace EltaTo.DataAccessLayer
         /// <returns></returns>
         public async Task<IEnumerable<UserSearchWord>> GetByUser(string username, bool local = false)
         {
-            // Always completes with null, not with an empty sequence, so callers must check for
-            // null.
-            return null;
+            return await Database.PolledDb.Table<UserSearchWord>().Where(i => i.UserId == username).ToListAsync().ConfigureAwait(false);
         }
 
         /// <summary>
@@ -93,8 +89,7 @@ namespace EltaTo.DataAccessLayer
         /// <returns></returns>
         public async Task<UserSearchWord> GetById(int id, bool local = false)
         {
-            // Always completes with null for any id.
-            return null;
+            return await Database.PolledDb.FindAsync<UserSearchWord>(id).ConfigureAwait(false);
         }
     }
 }

@@ -83,6 +83,8 @@ namespace EltaTo.DataLayer
 	        CreateTable<UserRole>();
 	        CreateTable<WorkOrder>();
 	        CreateTable<ErrorLog>();
+	        CreateTable<ConfigurationArchive>();
+	        CreateTable<UserSearchWord>();
 	    }
 	}
 }

@@ -17,5 +17,24 @@ namespace EltaTo.Interfaces
 		bool IsAppVersionCookieSetForUrl();
 
 		string GetLocalFilePath(string filename);
+
+		IAppService AppService { get; }
+		IAlertManager AlertManager { get; }
+	}
+
+	/// <summary>
+	/// The platform's app-wide actions that shared code can start.
+	/// </summary>
+	public interface IAppService
+	{
+		void ClearHistory();
+	}
+
+	/// <summary>
+	/// The platform's modal alert.
+	/// </summary>
+	public interface IAlertManager
+	{
+		System.Threading.Tasks.Task ShowDialog<T>(T context, string title, string message, string button);
 	}
 }

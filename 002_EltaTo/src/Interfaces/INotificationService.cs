@@ -7,6 +7,7 @@ namespace EltaTo.Interfaces
 	/// </summary>
 	public interface INotificationService
 	{
+		void Initialize();
 		void CreateLocalNotification(TransactionReceipt receipt);
 		void RemoveLocalNotification(TransactionReceipt receipt);
 		void RemoveAllLocalNotifications();

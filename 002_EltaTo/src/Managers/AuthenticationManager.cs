@@ -1,7 +1,6 @@
 using System;
 using EltaTo.Analytics;
-using EltaTo.Constants;
-using EltaTo.Events;
+using static EltaTo.Constants;
 using Xamarin.Essentials;
 
 namespace EltaTo.Managers

@@ -34,6 +34,11 @@ namespace EltaTo.Managers
         public Configuration Config
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return _config;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _config = value;

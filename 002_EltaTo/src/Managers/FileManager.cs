@@ -4,7 +4,7 @@ using ModernHttpClient;
 using System.IO;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using EltaTo.Constants;
+using static EltaTo.Constants;
 using EltaTo.Models;
 using EltaTo.Interfaces;
 using Newtonsoft.Json.Linq;

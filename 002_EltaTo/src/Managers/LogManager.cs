@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Threading.Tasks;
+using System.Collections.Generic;
 using EltaTo.Models;
 using EltaTo.Utils;
 using Newtonsoft.Json;
@@ -96,6 +98,7 @@ namespace EltaTo.Managers
                 Description = description,
                 IsError = isError,
                 DateLogged = DateTime.UtcNow,
+                IsLoggedIn = Settings.Current.IsLoggedIn,
                 Id = Guid.NewGuid().ToString()
             };
             EnqueueLog(log);
@@ -109,6 +112,7 @@ namespace EltaTo.Managers
                 Description = description,
                 IsError = isError,
                 DateLogged = dateLogged,
+                IsLoggedIn = Settings.Current.IsLoggedIn,
                 Id = Guid.NewGuid().ToString()
             };
             EnqueueLog(log);
@@ -218,6 +222,23 @@ namespace EltaTo.Managers
                 // still tries once more with this new entry.
                 Log(ex.Message, true);
             }
+        }
+
+        /// <summary>
+        /// Sends the held entries to the log service as one generic log.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public async Task<JObject> Upload(string reference)
+        {
+            var entries = _eventLogs?.ToList() ?? new List<EventLog>();
+            var log = new GenericLog
+            {
+                Summary = $"{entries.Count} events",
+                Data = JsonConvert.SerializeObject(entries),
+                Module = Constants.APPLICATION_ID,
+                Type = "eventlog"
+            };
+            return await WebApi.Log.Current(JsonConvert.SerializeObject(log), reference).ConfigureAwait(false);
         }
     }
 }

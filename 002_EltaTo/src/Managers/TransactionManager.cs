@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using EltaTo.DataAccessLayer;
 using System.Net.Http.Headers;
 using System.Runtime.CompilerServices;
 using EltaTo.Models;
@@ -11,8 +14,8 @@ using Newtonsoft.Json.Serialization;
 namespace EltaTo.Managers
 {
     /// <summary>
-    /// Single holder of the purchase receipts and the store platform they came from; all state is
-    /// write-only from outside.
+    /// Single holder of the purchase receipts and the store platform they came from; it restores
+    /// them from the database and sends them to the transaction service.
     /// </summary>
     public class TransactionManager
     {
@@ -32,7 +35,7 @@ namespace EltaTo.Managers
         List<TransactionReceipt> _receipts;
 
         /// <summary>
-        /// Raised only when OnRestored is called; nothing in this class calls it.
+        /// Raised through OnRestored once Restore has loaded the receipts.
         /// </summary>
         public event EventHandler Restored;
 
@@ -49,6 +52,11 @@ namespace EltaTo.Managers
         public bool IsInitialized
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return _isInitialized;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _isInitialized = value;
@@ -64,6 +72,11 @@ namespace EltaTo.Managers
         public TransactionReceipt.OSType? OperatingSystem
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return _operatingSystem;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _operatingSystem = value;
@@ -77,10 +90,66 @@ namespace EltaTo.Managers
         public List<TransactionReceipt> Receipts
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return _receipts;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 _receipts = value;
             }
+        }
+
+        /// <summary>
+        /// Loads the user's receipts from the database and announces it.
+        /// </summary>
+        public async Task Restore(string userGuid)
+        {
+            Receipts = (await TransactionReceiptRepository.Current.GetByUser(userGuid).ConfigureAwait(false)).ToList();
+            IsInitialized = true;
+            OnRestored(EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Sends the receipts that the service has not saved yet and records its answer on each:
+        /// valid and duplicate ones count as saved, invalid ones as checked and not valid. Gives
+        /// the number that the service saved.
+        /// </summary>
+        public async Task<int> SendTransactions()
+        {
+            var setting = ConfigurationManager.Current.Config?.Api?.Transaction;
+            var pending = (_receipts ?? new List<TransactionReceipt>()).Where(r => !r.IsSaved).ToList();
+            if (setting == null || pending.Count == 0)
+                return 0;
+
+            var body = new JObject
+            {
+                [setting.TransactionsParameter] = JArray.FromObject(pending),
+                [setting.OSParameter] = _operatingSystem?.ToString()
+            };
+            var result = await WebApi.Transaction.Current(body.ToString()).ConfigureAwait(false);
+            var mapping = setting.Mapping;
+            var valid = result.Get<JArray>(mapping.TransactionsValid)?.Values<string>().ToList() ?? new List<string>();
+            var invalid = result.Get<JArray>(mapping.TransactionsInvalid)?.Values<string>().ToList() ?? new List<string>();
+            var duplicates = result.Get<JArray>(mapping.Duplicates)?.Values<string>().ToList() ?? new List<string>();
+
+            foreach (var receipt in pending)
+            {
+                var transactionId = receipt.TransactionId ?? string.Empty;
+                if (valid.Contains(transactionId) || duplicates.Contains(transactionId))
+                {
+                    receipt.IsSaved = receipt.IsValidated = true;
+                    receipt.IsValid = true;
+                }
+                else if (invalid.Contains(transactionId))
+                {
+                    receipt.IsValidated = true;
+                    receipt.IsValid = false;
+                }
+                await receipt.UpdateSelfAsync().ConfigureAwait(false);
+            }
+            return result.SafeGetValue<int>(mapping.TransactionsSaved);
         }
 
     }

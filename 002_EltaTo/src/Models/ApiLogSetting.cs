@@ -20,6 +20,6 @@ namespace EltaTo.Models
 
         /// <summary> Gets the URL to call to send data to the background job to handle logging or response. </summary>
         [JsonProperty("url")]
-        public string Url { set { url = value; } }
+        public string Url { get { return url; } set { url = value; } }
     }
 }

@@ -32,18 +32,18 @@ namespace EltaTo.Models
 
         /// <summary> Gets the base URL to get JSON response of the Providers or Pharmacy relative to a zip code, place, or location. </summary>
         [JsonProperty("url")]
-        public string Url { set { url = value; } }
+        public string Url { get { return url; } set { url = value; } }
 
         /// <summary> Gets the zip code or place parameter of sending a geographic identifier. </summary>
         [JsonProperty("parameterZip")]
-        public string ParameterZip { set { parameterZip = value; } }
+        public string ParameterZip { get { return parameterZip; } set { parameterZip = value; } }
 
         /// <summary> Gets the location parameter of sending a geographic coordinate set relative to latitude and longitude. </summary>
         [JsonProperty("parameterLocation")]
-        public string ParameterLocation { set { parameterLocation = value; } }
+        public string ParameterLocation { get { return parameterLocation; } set { parameterLocation = value; } }
 
         /// <summary> Gets the definition of the entries to map the Json items to allow reading from the preferred keys in the response. </summary>
         [JsonProperty("apiMapping")]
-        public SearchPharmacyApiMapping Mapping { set { apiMapping = value; } }
+        public SearchPharmacyApiMapping Mapping { get { return apiMapping; } set { apiMapping = value; } }
     }
 }

@@ -25,10 +25,10 @@ namespace EltaTo.Models
 
         /// <summary> Gets the base URL to get JSON response of the search results. </summary>
         [JsonProperty("url")]
-        public string Url { set { url = value; } }
+        public string Url { get { return url; } set { url = value; } }
 
         /// <summary> Gets the parameter to send the term to search. </summary>
         [JsonProperty("parameter")]
-        public string Parameter { set { parameter = value; } }
+        public string Parameter { get { return parameter; } set { parameter = value; } }
     }
 }

@@ -29,18 +29,18 @@ namespace EltaTo.Models
 
         /// <summary> Gets the entry point for sending transactions to the Json Api. </summary>
         [JsonProperty("url")]
-        public string Url { set { url = value; } }
+        public string Url { get { return url; } set { url = value; } }
 
         /// <summary> Gets the parameter that stores the transaction sent in the body. </summary>
         [JsonProperty("transactionsParameter")]
-        public string TransactionsParameter { set { transactionsParameter = value; } }
+        public string TransactionsParameter { get { return transactionsParameter; } set { transactionsParameter = value; } }
 
         /// <summary> Gets the parameter indicates the Operation System on the device. </summary>
         [JsonProperty("osParameter")]
-        public string OSParameter { set { osParameter = value; } }
+        public string OSParameter { get { return osParameter; } set { osParameter = value; } }
 
         /// <summary> Gets the result API mapping. </summary>
         [JsonProperty("resultApiMapping")]
-        public ResultApiMapping Mapping { set { apiMapping = value; } }
+        public ResultApiMapping Mapping { get { return apiMapping; } set { apiMapping = value; } }
     }
 }

@@ -35,26 +35,26 @@ namespace EltaTo.Models
 
         /// <summary> Gets the map key name to store the Notification token metadata for the user. </summary>
         [JsonProperty("notificationTokenValueMap")]
-        public string NotificationToken { set { notificationToken = value; } }
+        public string NotificationToken { get { return notificationToken; } set { notificationToken = value; } }
 
         /// <summary> Gets the map key name to store the notification platform for the user. </summary>
         [JsonProperty("notificationPlatformValueMap")]
-        public string NotificationPlatform { set { notificationPlatform = value; } }
+        public string NotificationPlatform { get { return notificationPlatform; } set { notificationPlatform = value; } }
 
         /// <summary> Gets the base URL to get or update user settings to the configured galmerex redcap system. </summary>
         [JsonProperty("url")]
-        public string Url { set { url = value; } }
+        public string Url { get { return url; } set { url = value; } }
 
         /// <summary> Gets the map key name to store the User ID metadata for the user. </summary>
         [JsonProperty("userIdValueMap")]
-        public string UserIdValueMap { set { userIdValueMap = value; } }
+        public string UserIdValueMap { get { return userIdValueMap; } set { userIdValueMap = value; } }
 
         /// <summary> Gets the map key name to store the User GUID metadata for the user. </summary>
         [JsonProperty("userGuidValueMap")]
-        public string UserGuidValueMap { set { userGuidValueMap = value; } }
+        public string UserGuidValueMap { get { return userGuidValueMap; } set { userGuidValueMap = value; } }
 
         /// <summary> Gets the map key name to store the transactions metadata for the user. </summary>
         [JsonProperty("transactions")]
-        public string Transactions { set { transactions = value; } }
+        public string Transactions { get { return transactions; } set { transactions = value; } }
     }
 }

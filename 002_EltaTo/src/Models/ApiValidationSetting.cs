@@ -22,6 +22,6 @@ namespace EltaTo.Models
 
         /// <summary> Gets the URL to call to validate the response to sent a transaction. </summary>
         [JsonProperty("url")]
-        public string Url { set { url = value; } }
+        public string Url { get { return url; } set { url = value; } }
     }
 }

@@ -19,31 +19,78 @@ namespace EltaTo.Models
 		public Configuration() {}
 
 		[JsonProperty("version")]
-		public int Version { private get; set; }
+		public int Version { get; set; }
 
 		[JsonProperty("analytics")]
-		public AnalyticSettings Analytics { private get; set; }
+		public AnalyticSettings Analytics { get; set; }
 
 		[JsonProperty("cookieNames")]
-		public CookieSettings CookieNames { private get; set; }
+		public CookieSettings CookieNames { get; set; }
 
 		[JsonProperty("contact")]
-		public ContactSettings Contact { private get; set; }
+		public ContactSettings Contact { get; set; }
 
 		[JsonProperty("api")]
-		public ApiSettings Api { private get; set; }
+		public ApiSettings Api { get; set; }
 
 		[JsonProperty("navigation")]
-		public NavigationSettings Navigation { private get; set; }
+		public NavigationSettings Navigation { get; set; }
 
 		/// <summary>
 		/// Stays null, not empty, when the "appProducts" key is absent.
 		/// </summary>
 		[JsonProperty("appProducts")]
-		public List<string> AppProducts { private get; set; }
+		public List<string> AppProducts { get; set; }
 
 		[JsonProperty("events")]
-		public EventSettings Events { private get; set; }
+		public EventSettings Events { get; set; }
+
+		[JsonProperty("baseUrl")]
+		public string BaseUrl { get; set; }
+
+		[JsonProperty("appVersion")]
+		public string AppVersion { get; set; }
+
+		[JsonProperty("pharmacyType")]
+		public string PharmacyType { get; set; }
+
+		/// <summary>
+		/// The configuration names one URL for each service, which the Dev and Prod modes share.
+		/// </summary>
+		public string SearchUrl => Api?.Search?.Url;
+		public string SearchUrlDev => SearchUrl;
+		public string SearchUrlProd => SearchUrl;
+
+		public string TransactionUrl => Api?.Transaction?.Url;
+		public string TransactionUrlDev => TransactionUrl;
+		public string TransactionUrlProd => TransactionUrl;
+
+		public string LogUrl => Api?.Log?.Url;
+		public string LogUrlDev => LogUrl;
+		public string LogUrlProd => LogUrl;
+
+		public List<string> BrowserOnlyPaths => Navigation?.BrowserOnlyPaths ?? new List<string>();
+		public List<string> WhiteListPaths => Navigation?.WhiteList ?? new List<string>();
+
+		public string SearchPharmacyUrl => Api?.SearchPharmacy?.Url;
+		public string SearchPharmacyByZipUrl => $"{SearchPharmacyUrl}?{Api?.SearchPharmacy?.ParameterZip}";
+		public string SearchPharmacyByLocationUrl => $"{SearchPharmacyUrl}?{Api?.SearchPharmacy?.ParameterLocation}";
+
+		/// <summary>
+		/// The web search mapping, carrying the pharmacy search mapping beside it.
+		/// </summary>
+		public SearchApiMapping SearchMapping
+		{
+			get
+			{
+				var mapping = Api?.Search?.Mapping;
+				if (mapping != null)
+				{
+					mapping.PharmacyMapping = Api?.SearchPharmacy?.Mapping;
+				}
+				return mapping;
+			}
+		}
 	}
 
 
@@ -59,10 +106,10 @@ namespace EltaTo.Models
 		public AnalyticSettings() {}
 
 		[JsonProperty("google")]
-		public AnalyticsGoogleSettings Google { private get; set; }
+		public AnalyticsGoogleSettings Google { get; set; }
 
 		[JsonProperty("xamarin")]
-		public AnalyticsXamarinSettings Xamarin { private get; set; }
+		public AnalyticsXamarinSettings Xamarin { get; set; }
 	}
 	[JsonObject(MemberSerialization.OptIn)]
 	[Preserve(AllMembers = true)]
@@ -76,29 +123,29 @@ namespace EltaTo.Models
 		/// the config turns it on.
 		/// </summary>
 		[JsonProperty("enabled")]
-		public bool Enabled { private get; set; }
+		public bool Enabled { get; set; }
 
 		[JsonProperty("errorTracking")]
-		public bool ErrorTracking { private get; set; }
+		public bool ErrorTracking { get; set; }
 
 		[JsonProperty("eventTracking")]
-		public bool EventTracking { private get; set; }
+		public bool EventTracking { get; set; }
 
 		/// <summary>
 		/// Dimension and metric slots are plain integers from the config; an absent key yields
 		/// zero.
 		/// </summary>
 		[JsonProperty("userLoggedInDimension")]
-		public int UserLoggedInDimension { private get; set; }
+		public int UserLoggedInDimension { get; set; }
 
 		[JsonProperty("userIsProfessionalDimension")]
-		public int UserIsProfessionalDimension { private get; set; }
+		public int UserIsProfessionalDimension { get; set; }
 
 		[JsonProperty("userHasAdFreeMetric")]
-		public int UserHasAdFreeMetric { private get; set; }
+		public int UserHasAdFreeMetric { get; set; }
 
 		[JsonProperty("userApiMapping")]
-		public List<ValueMapping> UserApiMapping { private get; set; }
+		public List<ValueMapping> UserApiMapping { get; set; }
 	}
 
 	/// <summary>
@@ -112,10 +159,10 @@ namespace EltaTo.Models
 		public ValueMapping() { }
 
 		[JsonProperty("valueMap")]
-		public string ValueMap { private get; set; }
+		public string ValueMap { get; set; }
 
 		[JsonProperty("dimension")]
-		public int Dimension { private get; set; }
+		public int Dimension { get; set; }
 	}
 
 	[JsonObject(MemberSerialization.OptIn)]
@@ -126,7 +173,7 @@ namespace EltaTo.Models
 		public AnalyticsXamarinSettings() { }
 
 		[JsonProperty("enabled")]
-		public bool Enabled { private get; set; }
+		public bool Enabled { get; set; }
 	}
 
 	[JsonObject(MemberSerialization.OptIn)]
@@ -137,7 +184,7 @@ namespace EltaTo.Models
 		public ContactSettings() { }
 
 		[JsonProperty("email")]
-		public string Email { private get; set; }
+		public string Email { get; set; }
 	}
 
 	/// <summary>
@@ -151,32 +198,32 @@ namespace EltaTo.Models
 		public CookieSettings() { }
 
 		[JsonProperty("applicationSource")]
-		public string ApplicationSource { private get; set; }
+		public string ApplicationSource { get; set; }
 
 		/// <summary>
 		/// The JSON key is "applicationVersion" although the property is named
 		/// ApplicationServerVersion.
 		/// </summary>
 		[JsonProperty("applicationVersion")]
-		public string ApplicationServerVersion { private get; set; }
+		public string ApplicationServerVersion { get; set; }
 
 		[JsonProperty("userId")]
-		public string UserId { private get; set; }
+		public string UserId { get; set; }
 
 		[JsonProperty("userPassword")]
-		public string UserPassword { private get; set; }
+		public string UserPassword { get; set; }
 
 		[JsonProperty("userSession")]
-		public string UserSession { private get; set; }
+		public string UserSession { get; set; }
 
 		[JsonProperty("userRefresh")]
-		public string UserRefresh { private get; set; }
+		public string UserRefresh { get; set; }
 
 		[JsonProperty("disableAdvertising")]
-		public string DisableAdvertising { private get; set; }
+		public string DisableAdvertising { get; set; }
 
 		[JsonProperty("hadLoggedIn")]
-		public string HadLoggedin { private get; set; }
+		public string HadLoggedin { get; set; }
 	}
 
 	/// <summary>
@@ -190,28 +237,28 @@ namespace EltaTo.Models
 		public ApiSettings() { }
 
 		[JsonProperty("search")]
-		public ApiSearchSetting Search { private get; set; }
+		public ApiSearchSetting Search { get; set; }
 
 		[JsonProperty("searchWeb")]
-		public ApiSearchWebSetting SearchWeb { private get; set; }
+		public ApiSearchWebSetting SearchWeb { get; set; }
 
 		[JsonProperty("user")]
-		public ApiUserSetting User { private get; set; }
+		public ApiUserSetting User { get; set; }
 
 		[JsonProperty("log")]
-		public ApiLogSetting Log { private get; set; }
+		public ApiLogSetting Log { get; set; }
 
 		[JsonProperty("searchPharmacy")]
-		public ApiSearchPharmacySetting SearchPharmacy { private get; set; }
+		public ApiSearchPharmacySetting SearchPharmacy { get; set; }
 
 		[JsonProperty("mednotes")]
-		public ApiMedNotesSetting MedNotes { private get; set; }
+		public ApiMedNotesSetting MedNotes { get; set; }
 
 		[JsonProperty("transaction")]
-		public ApiTransactionSetting Transaction { private get; set; }
+		public ApiTransactionSetting Transaction { get; set; }
 
 		[JsonProperty("validation")]
-		public ApiValidationSetting Validation { private get; set; }
+		public ApiValidationSetting Validation { get; set; }
 	}
 
 	[JsonObject(MemberSerialization.OptIn)]
@@ -225,12 +272,12 @@ namespace EltaTo.Models
 		/// Base search address; Parameter supplies the query field name used with it.
 		/// </summary>
 		[JsonProperty("url")]
-		public string Url { private get; set; }
+		public string Url { get; set; }
 
 		[JsonProperty("parameter")]
-		public string Parameter { private get; set; }
+		public string Parameter { get; set; }
 
 		[JsonProperty("apiMapping")]
-		public SearchApiMapping Mapping { private get; set; }
+		public SearchApiMapping Mapping { get; set; }
 	}
 }

@@ -11,8 +11,7 @@ namespace EltaTo.Models
     public class EventSettings
     {
         /// <summary>
-        /// Only this field is bound from JSON. MemoryWarningEnabled has no JsonProperty and no
-        /// setter, so under opt-in serialization it keeps its default of false.
+        /// Only this field is bound from JSON; MemoryWarningEnabled follows from it.
         /// </summary>
         private string memoryWarningEvent;
 
@@ -21,10 +20,10 @@ namespace EltaTo.Models
         public EventSettings() { } // constructor for custom serialization
 
         /// <summary> Gets a value indicating whether [memory warning enabled]. </summary>
-        public bool MemoryWarningEnabled { get; }
+        public bool MemoryWarningEnabled => !string.IsNullOrEmpty(memoryWarningEvent);
 
         /// <summary> Gets the eventtype to notify if the memory reaches a treshold. </summary>
         [JsonProperty("memoryWarningEvent")]
-        public string MemoryWarningEvent { set { memoryWarningEvent = value; } }
+        public string MemoryWarningEvent { get { return memoryWarningEvent; } set { memoryWarningEvent = value; } }
     }
 }

@@ -25,10 +25,10 @@ namespace EltaTo.Models
 
         /// <summary> Gets the list of URLS to be sent to the native browser instead of displayed on the WebView. </summary>
         [JsonProperty("browserOnly")]
-        public List<string> BrowserOnlyPaths { set { browserOnlyPaths = value; } }
+        public List<string> BrowserOnlyPaths { get { return browserOnlyPaths; } set { browserOnlyPaths = value; } }
 
         /// <summary> Gets the list of URLS to be whitelisted to be navigatable and displayed on the WebView. </summary>
         [JsonProperty("whiteList")]
-        public List<string> WhiteList { set { whiteList = value; } }
+        public List<string> WhiteList { get { return whiteList; } set { whiteList = value; } }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Newtonsoft.Json.Linq;
-using EltaTo.Constants;
+using static EltaTo.Constants;
 using EltaTo.Interfaces;
 
 namespace EltaTo.Models
@@ -14,7 +14,11 @@ namespace EltaTo.Models
         private List<PharmacySearchResult> _results;
         private SearchLocation _location;
         public PharmacySearchResponse() { }
-        public PharmacySearchResponse(JObject result) { }
+        public PharmacySearchResponse(JObject result)
+        {
+            _result = result;
+            Results = null;
+        }
 
         public static SearchPharmacyApiMapping SearchMapping
         {
@@ -90,7 +94,24 @@ namespace EltaTo.Models
         #endregion
 
         public PharmacySearchResult() { }
-        public PharmacySearchResult(JObject item) { }
+        /// <summary>
+        /// Each field is read from the item by its path in the configured mapping.
+        /// </summary>
+        public PharmacySearchResult(JObject item)
+        {
+            _item = item;
+            var mapping = PharmacySearchResponse.SearchMapping;
+            Name = item.SafeGetValue<string>(mapping.Name);
+            Address1 = item.SafeGetValue<string>(mapping.Address1);
+            Address2 = item.SafeGetValue<string>(mapping.Address2);
+            City = item.SafeGetValue<string>(mapping.City);
+            State = item.SafeGetValue<string>(mapping.State);
+            Zip = item.SafeGetValue<string>(mapping.Zip);
+            Phone = item.SafeGetValue<string>(mapping.Phone);
+            _latitude = item.SafeGetValue<double?>(mapping.Latitude);
+            _longitude = item.SafeGetValue<double?>(mapping.Longitude);
+            _distance = item.SafeGetValue<double?>(mapping.Distance);
+        }
 
         #region Public Properties
 

@@ -31,22 +31,22 @@ namespace EltaTo.Models
 
         /// <summary> Gets the key name in the result JSON to check for the count of transactions saved. </summary>
         [JsonProperty("transactionsSaved")]
-        public string TransactionsSaved { set { transactionsSaved = value; } }
+        public string TransactionsSaved { get { return transactionsSaved; } set { transactionsSaved = value; } }
 
         /// <summary> Gets the key name in the result JSON to check for the array of transactions valid. </summary>
         [JsonProperty("transactionsValid")]
-        public string TransactionsValid { set { transactionsValid = value; } }
+        public string TransactionsValid { get { return transactionsValid; } set { transactionsValid = value; } }
 
         /// <summary> Gets the key name in the result JSON to check for the array of transactions invalid. </summary>
         [JsonProperty("transactionsInvalid")]
-        public string TransactionsInvalid { set { transactionsInvalid = value; } }
+        public string TransactionsInvalid { get { return transactionsInvalid; } set { transactionsInvalid = value; } }
 
         /// <summary> Gets the key name in the result JSON to check for the transaction id. </summary>
         [JsonProperty("transactionId")]
-        public string TransactionId { set { transactionId = value; } }
+        public string TransactionId { get { return transactionId; } set { transactionId = value; } }
 
         /// <summary> Gets the key name in the result JSON to check for the array of transactions duplicates. </summary>
         [JsonProperty("duplicates")]
-        public string Duplicates { set { duplicates = value; } }
+        public string Duplicates { get { return duplicates; } set { duplicates = value; } }
     }
 }

@@ -32,24 +32,25 @@ namespace EltaTo.Models
 
         /// <summary> Gets the path to the title object on the item. </summary>
         [JsonProperty("title")]
-        public string Title { set { title = value; } }
+        public string Title { get { return title; } set { title = value; } }
 
         /// <summary> Gets the path to the subtitle object on the item. </summary>
         [JsonProperty("subtitle")]
-        public string Subtitle { set { subtitle = value; } }
+        public string Subtitle { get { return subtitle; } set { subtitle = value; } }
 
         /// <summary> Gets the path to the url object on the item. </summary>
         [JsonProperty("url")]
-        public string Url { set { url = value; } }
+        public string Url { get { return url; } set { url = value; } }
 
         /// <summary> Gets the path to the auxiliaryLink object on the item. </summary>
         [JsonProperty("auxiliaryLink")]
-        public string AuxiliaryLink { set { auxiliaryLink = value; } }
+        public string AuxiliaryLink { get { return auxiliaryLink; } set { auxiliaryLink = value; } }
 
         /// <summary> Gets the list properties to ignore.  Only supports JSON path with string values.  If the key path determines that the value exactly matches the specified value, the result item will not be included in the search results. </summary>
         [JsonProperty("ignoreItemAttributes")]
         public List<KeyValuePair<string, object>> IgnoreItemAttributes
         {
+            get { return ignoreItem; }
             set { ignoreItem = value; }
         }
     }

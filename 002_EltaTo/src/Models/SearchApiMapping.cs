@@ -29,18 +29,24 @@ namespace EltaTo.Models
 
         /// <summary> Gets the path to query term object in search results. </summary>
         [JsonProperty("query")]
-        public string Query { set { query = value; } }
+        public string Query { get { return query; } set { query = value; } }
 
         /// <summary> Gets the path to count to retrieve total results. </summary>
         [JsonProperty("count")]
-        public string Count { set { count = value; } }
+        public string Count { get { return count; } set { count = value; } }
 
         /// <summary> Gets the section mapping settings to capture chunks of results. </summary>
         [JsonProperty("section")]
-        public SearchApiSection Section { set { section = value; } }
+        public SearchApiSection Section { get { return section; } set { section = value; } }
 
         /// <summary> Gets the item mapping settings to capture individual items within the result JSON. </summary>
         [JsonProperty("item")]
-        public SearchApiItem Item { set { item = value; } }
+        public SearchApiItem Item { get { return item; } set { item = value; } }
+
+        /// <summary> Gets the path to the sections array in search results. </summary>
+        public string Result => section?.Results;
+
+        /// <summary> Gets the pharmacy search mapping that the configuration holds beside this one. </summary>
+        public SearchPharmacyApiMapping PharmacyMapping { get; set; }
     }
 }

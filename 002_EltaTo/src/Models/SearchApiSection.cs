@@ -23,14 +23,14 @@ namespace EltaTo.Models
 
         /// <summary> Gets the path to the results container. </summary>
         [JsonProperty("results")]
-        public string Results { set { results = value; } }
+        public string Results { get { return results; } set { results = value; } }
 
         /// <summary> Gets the path to the heading object on the section container. </summary>
         [JsonProperty("heading")]
-        public string Heading { set { heading = value; } }
+        public string Heading { get { return heading; } set { heading = value; } }
 
         /// <summary> Gets the path to the items container. </summary>
         [JsonProperty("items")]
-        public string Items { set { items = value; } }
+        public string Items { get { return items; } set { items = value; } }
     }
 }

@@ -1,10 +1,10 @@
 using Newtonsoft.Json.Linq;
-using EltaTo.Constants;
+using static EltaTo.Constants;
 
 namespace EltaTo.Models
 {
     /// <summary>
-    /// Holds only setters; the values can be stored but not read back through this type.
+    /// The centre and radius of a pharmacy search, from the response's "searchLocation".
     /// </summary>
     public class SearchLocation
     {
@@ -14,20 +14,27 @@ namespace EltaTo.Models
         double? _radius;
 
         public SearchLocation() { }
-        /// <summary>
-        /// The JObject argument is not stored, so _item stays null.
-        /// </summary>
-        public SearchLocation(JObject item) { }
+        public SearchLocation(JObject item)
+        {
+            _item = item;
+            var location = item?["searchLocation"] as JObject;
+            _latitude = location.SafeGetValue<double?>("latitude");
+            _longitude = location.SafeGetValue<double?>("longitude");
+            _radius = location.SafeGetValue<double?>("radius");
+        }
         public double Latitude
         {
+            get { return _latitude ?? 0; }
             set { _latitude = value; }
         }
         public double Longitude
         {
+            get { return _longitude ?? 0; }
             set { _longitude = value; }
         }
         public double Radius
         {
+            get { return _radius ?? 0; }
             set { _radius = value; }
         }
     }

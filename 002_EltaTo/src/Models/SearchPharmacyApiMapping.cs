@@ -51,50 +51,53 @@ namespace EltaTo.Models
 
         /// <summary> Gets the path to array object with entry point to all items in the JSON response. </summary>
         [JsonProperty("results")]
-        public string Results { set { results = value; } }
+        public string Results { get { return results; } set { results = value; } }
+
+        /// <summary> Gets the path to the results array. </summary>
+        public string Result => results;
 
         /// <summary> Gets the path from the array object to the name of the pharmacy. </summary>
         [JsonProperty("name")]
-        public string Name { set { name = value; } }
+        public string Name { get { return name; } set { name = value; } }
 
         /// <summary> Gets the path from the array object to the first address line of the pharmacy. </summary>
         [JsonProperty("address1")]
-        public string Address1 { set { address1 = value; } }
+        public string Address1 { get { return address1; } set { address1 = value; } }
 
         /// <summary> Gets the path from the array object to the second address line of the pharmacy. </summary>
         [JsonProperty("address2")]
-        public string Address2 { set { address2 = value; } }
+        public string Address2 { get { return address2; } set { address2 = value; } }
 
         /// <summary> Gets the path from the array object to the city of the pharmacy. </summary>
         [JsonProperty("city")]
-        public string City { set { city = value; } }
+        public string City { get { return city; } set { city = value; } }
 
         /// <summary> Gets the path from the array object to the state of the pharmacy. </summary>
         [JsonProperty("state")]
-        public string State { set { state = value; } }
+        public string State { get { return state; } set { state = value; } }
 
         /// <summary> Gets the path from the array object to the zip of the pharmacy. </summary>
         [JsonProperty("zip")]
-        public string Zip { set { zip = value; } }
+        public string Zip { get { return zip; } set { zip = value; } }
 
         /// <summary> Gets the path from the array object to the latitude of the pharmacy. </summary>
         [JsonProperty("latitude")]
-        public string Latitude { set { latitude = value; } }
+        public string Latitude { get { return latitude; } set { latitude = value; } }
 
         /// <summary> Gets the path from the array object to the longitude of the pharmacy. </summary>
         [JsonProperty("longitude")]
-        public string Longitude { set { longitude = value; } }
+        public string Longitude { get { return longitude; } set { longitude = value; } }
 
         /// <summary> Gets the path from the array object to the distance relative to the located searched in the request. </summary>
         [JsonProperty("distance")]
-        public string Distance { set { distance = value; } }
+        public string Distance { get { return distance; } set { distance = value; } }
 
         /// <summary> Gets the path from the array object to the phone number of the pharmacy. </summary>
         [JsonProperty("phone")]
-        public string Phone { set { phone = value; } }
+        public string Phone { get { return phone; } set { phone = value; } }
 
         /// <summary> Gets the path from the array object to the location identifier. </summary>
         [JsonProperty("location")]
-        public string Location { set { location = value; } }
+        public string Location { get { return location; } set { location = value; } }
     }
 }

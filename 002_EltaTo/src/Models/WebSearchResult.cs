@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
-using EltaTo.Constants;
+using static EltaTo.Constants;
 using EltaTo.Interfaces;
 
 namespace EltaTo.Models
@@ -18,7 +18,13 @@ namespace EltaTo.Models
 
 		public WebSearchResult() { }
 
-        public WebSearchResult(JObject result) { }
+        public WebSearchResult(JObject result)
+        {
+            _result = result;
+            _query = result.SafeGetValue<string>(SearchMapping.Query);
+            _count = result.SafeGetValue<int?>(SearchMapping.Count);
+            Results = null;
+        }
 
 		/// <summary>
 		/// Uses the skin's top-level search mapping, unlike pharmacies, which use its
@@ -34,19 +40,19 @@ namespace EltaTo.Models
 		#region Public Properties
 
 		/// <summary>
-		/// Reads the "status" key, not a query key; it throws when _result is null.
+		/// Read by the mapping's query path.
 		/// </summary>
 		public string Query
 		{
-			get { return _result.Value<string>("status"); }
+			get { return _query; }
 		}
 
 		/// <summary>
-		/// The explicit int cast throws if "status" is missing or is not numeric.
+		/// Read by the mapping's count path; zero when it is missing.
 		/// </summary>
 		public int Count
 		{
-			get { return (int)_result["status"]; }
+			get { return _count ?? 0; }
 		}
 
 		public List<WebSearchResultSection> Results
@@ -87,26 +93,38 @@ namespace EltaTo.Models
         List<WebSearchResultItem> _items;
 
         public WebSearchResultSection() { }
-        public WebSearchResultSection(JObject section) { }
+        public WebSearchResultSection(JObject section)
+        {
+            _section = section;
+            Heading = section.SafeGetValue<string>(WebSearchResult.SearchMapping.Section.Heading);
+            Items = null;
+        }
+
         public string Heading
         {
+            get { return _heading; }
             set { _heading = value; }
         }
 
 		public List<WebSearchResultItem> Items
 		{
-			// Ignores value and reads _section["items"]; this throws when _section is null or has
-			// no "items".
+			get { return _items; }
+			// Ignores value and reads the section's items by the mapping's path, leaving out the
+			// items that the mapping says to ignore.
 			set 
 			{ 
 				_items = new List<WebSearchResultItem>();
-                foreach (JObject item in _section["items"])
-                    _items.Add(new WebSearchResultItem(item));
+                foreach (JObject item in _section.Get<JArray>(WebSearchResult.SearchMapping.Section.Items) ?? new JArray())
+                {
+                    var resultItem = new WebSearchResultItem(item);
+                    if (!resultItem.Ignore)
+                        _items.Add(resultItem);
+                }
             }
         }
     }
     /// <summary>
-    /// Write-only item; nullable backing fields record whether a flag was ever assigned.
+    /// Nullable backing fields record whether a flag was ever assigned.
     /// </summary>
     public class WebSearchResultItem
     {
@@ -118,10 +136,21 @@ namespace EltaTo.Models
         bool? _ignore;
 
         public WebSearchResultItem() { }
-        public WebSearchResultItem(JObject item) { }
+        public WebSearchResultItem(JObject item)
+        {
+            _item = item;
+            var mapping = WebSearchResult.SearchMapping.Item;
+            Title = item.SafeGetValue<string>(mapping.Title);
+            Subtitle = item.SafeGetValue<string>(mapping.Subtitle);
+            Url = item.SafeGetValue<string>(mapping.Url);
+            IsAuxiliary = item.SafeGetValue<bool>(mapping.AuxiliaryLink);
+            Ignore = (mapping.IgnoreItemAttributes ?? new List<KeyValuePair<string, object>>())
+                .Exists(attribute => attribute.Value is string value && item.SafeGetValue<string>(attribute.Key) == value);
+        }
 
         public string Title
         {
+            get { return _title; }
             set
             {
                 _title = value;
@@ -131,6 +160,7 @@ namespace EltaTo.Models
 
         public string Subtitle
         {
+            get { return _subtitle; }
             set
             {
                 _subtitle = value;
@@ -140,6 +170,7 @@ namespace EltaTo.Models
 
         public string Url
         {
+            get { return _url; }
             set
             {
                 _url = value;
@@ -149,6 +180,7 @@ namespace EltaTo.Models
 
         public bool IsAuxiliary
         {
+            get { return _isAuxiliary ?? false; }
             set
             {
                 _isAuxiliary = value;
@@ -158,6 +190,7 @@ namespace EltaTo.Models
 
         public bool Ignore
         {
+            get { return _ignore ?? false; }
             set
             {
                 _ignore = value;

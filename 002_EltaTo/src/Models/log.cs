@@ -34,6 +34,9 @@ namespace EltaTo.Models
 		/// Event entry; the short keys desc, auth, err and date are the wire names and must stay in
 		/// step with the log endpoint.
 		/// </summary>
+		[JsonProperty("id")]
+		public string Id { set; get; }
+
 		[JsonProperty("desc")]
 		public string Description { set; private get; }
 
@@ -45,5 +48,18 @@ namespace EltaTo.Models
 
 		[JsonProperty("date")]
 		public System.DateTime DateLogged { set; private get; }
+	}
+
+	/// <summary>
+	/// Root object of the event log file.
+	/// </summary>
+	[JsonObject(MemberSerialization.OptIn)]
+	public class EventLogArchive
+	{
+		[JsonProperty("dateSaved")]
+		public System.DateTime DateSaved { set; get; }
+
+		[JsonProperty("eventLogs")]
+		public System.Collections.Generic.List<EventLog> EventLogs { set; get; }
 	}
 }

@@ -26,6 +26,11 @@ namespace EltaTo.WebApi
             get { return _instance.Value; }
         }
 
+        private BaseApi()
+        {
+            InitHandler(new NativeMessageHandler());
+        }
+
         private void InitHandler(NativeMessageHandler handler)
         {
             handler.UseDefaultCredentials = true;
@@ -56,8 +61,11 @@ namespace EltaTo.WebApi
         private void AddCookies(HttpRequestMessage message)
         {
             // The stored Set-Cookie value is sent back as is, attributes and all. A new client
-            // starts with no session value.
-            message.Headers.Add("Cookie", this._sessionHashCookie);
+            // starts with no session value and sends no Cookie header.
+            if (!string.IsNullOrEmpty(this._sessionHashCookie))
+            {
+                message.Headers.Add("Cookie", this._sessionHashCookie);
+            }
         }
 
         private void ParseSessionCookies(HttpResponseMessage response)

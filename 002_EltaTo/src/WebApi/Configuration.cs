@@ -4,6 +4,9 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Threading;
+using EltaTo.DataAccessLayer;
+using EltaTo.Managers;
+using EltaTo.Models;
 
 namespace EltaTo.WebApi
 {
@@ -14,6 +17,11 @@ namespace EltaTo.WebApi
     public class Configuration
     {
         static string _searchUrl;
+
+        /// <summary>
+        /// The Basic credentials ("user:password") sent with every request.
+        /// </summary>
+        public static string Authentication { get; set; } = "eltato:eltato";
         static CancellationTokenSource _cts;
         public static void Cancel()
         {
@@ -35,15 +43,26 @@ namespace EltaTo.WebApi
             // The base URL passed in is not used; the address comes from UrlBuilder.
             var jsonValue = await BaseApi.Current.HttpRequest(UrlBuilder.Configuration, cancelToken).ConfigureAwait(false);
 
-            // On a failed request nothing is stored and null is returned, so the caller has to
-            // check for it.
+            // A fetched document is archived; on a failed request the last archived one is used,
+            // and with none nothing is stored and null is returned, so the caller has to check
+            // for it.
             if (jsonValue != null)
             {
                 obj = JsonConvert.DeserializeObject<Models.Configuration>(jsonValue);
+                await ConfigurationArchiveRepository.Current.Save(new ConfigurationArchive { ConfigVersion = obj.Version, ConfigJson = jsonValue, DateCreated = DateTime.UtcNow }).ConfigureAwait(false);
+            }
+            else
+            {
+                var archive = await ConfigurationArchiveRepository.Current.GetById(await ConfigurationArchiveRepository.Current.LastId().ConfigureAwait(false)).ConfigureAwait(false);
+                obj = archive == null ? null : JsonConvert.DeserializeObject<Models.Configuration>(archive.ConfigJson);
+            }
+            if (obj != null)
+            {
                 Setting.Put(Key.BaseUrl, obj.BaseUrl);
                 Setting.Put(Key.AppVersion, obj.AppVersion);
                 Tile2.ForceUpdate(obj.BaseUrl);
                 Pharmacy2.Type = obj.PharmacyType;
+                ConfigurationManager.Current.Config = obj;
             }
             return obj;
         }

@@ -3,6 +3,7 @@
 using System.Net.Http;
 using System.Runtime.CompilerServices;
 using System.Threading;
+using System.Threading.Tasks;
 using EltaTo.Models;
 using Newtonsoft.Json.Linq;
 
@@ -22,6 +23,17 @@ namespace EltaTo.WebApi
 		[MethodImplAttribute(MethodImplOptions.NoInlining)]
 		public static void Cancel()
 		{
+			_cts?.Cancel();
+		}
+
+		/// <summary>
+		/// Searches the configured web search for a term; a new token source replaces the last.
+		/// </summary>
+		public async static Task<WebSearchResult> Search(string term)
+		{
+			_cts = new CancellationTokenSource();
+			var json = await BaseApi.Current.HttpRequest(UrlBuilder.Search(term), _cts.Token).ConfigureAwait(false);
+			return json == null ? null : new WebSearchResult(JObject.Parse(json));
 		}
 	}
 }

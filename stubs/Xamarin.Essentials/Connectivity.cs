@@ -1,0 +1,33 @@
+// Replacement of Xamarin.Essentials.Connectivity and MainThread for running EltaTo off-device: the
+// machine counts as online; a host may report a change through SetNetworkAccess.
+using System;
+
+namespace Xamarin.Essentials
+{
+	public enum NetworkAccess { Unknown, None, Local, ConstrainedInternet, Internet }
+
+	public class ConnectivityChangedEventArgs : EventArgs
+	{
+		public ConnectivityChangedEventArgs(NetworkAccess access) { NetworkAccess = access; }
+
+		public NetworkAccess NetworkAccess { get; }
+	}
+
+	public static class Connectivity
+	{
+		public static NetworkAccess NetworkAccess { get; private set; } = NetworkAccess.Internet;
+
+		public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
+
+		public static void SetNetworkAccess(NetworkAccess access)
+		{
+			NetworkAccess = access;
+			ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(access));
+		}
+	}
+
+	public static class MainThread
+	{
+		public static void BeginInvokeOnMainThread(Action action) => action();
+	}
+}

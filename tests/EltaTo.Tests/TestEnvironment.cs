@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
+using EltaTo.DataLayer;
+using EltaTo.Managers;
+using EltaTo.Server;
+using Xamarin.Essentials;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace EltaTo.Tests
+{
+	/// <summary>
+	/// Gives each test a data folder and preferences file of its own, the app's singletons reset,
+	/// the database opened and the server replacement running on a loopback port.
+	/// </summary>
+	public abstract class TestEnvironment : IAsyncLifetime
+	{
+		protected ServerHost Server;
+		protected string DataFolder;
+
+		public virtual async Task InitializeAsync()
+		{
+			DataFolder = Path.Combine(Path.GetTempPath(), "eltato-tests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(DataFolder);
+			Environment.SetEnvironmentVariable("DATA_FOLDER", DataFolder);
+			Environment.SetEnvironmentVariable("PREFERENCES_FILE", Path.Combine(DataFolder, "preferences.json"));
+			typeof(Settings).GetField("_settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+			ConfigurationManager.Current.Config = null;
+			LogManager.Current.Clear();
+			UberDatabase.Instance = null;
+			UberDatabase.Initialize();
+			Server = await ServerHost.StartAsync(Path.Combine(DataFolder, "server"));
+			Preferences.Set("setting_baseurl", Server.BaseUrl);
+		}
+
+		public virtual async Task DisposeAsync()
+		{
+			await Server.DisposeAsync();
+		}
+	}
+}
