@@ -1,4 +1,3 @@
-using EltaTo.iOS.Resources;
 using UIKit;
 
 namespace EltaTo.iOS.Extensions

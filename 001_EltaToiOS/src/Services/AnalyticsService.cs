@@ -7,7 +7,7 @@ using Google.Analytics;
 using EltaTo.Analytics;
 using EltaTo.Models;
 using EltaTo.Interfaces;
-using EltaTo.DependencyInjection;
+using EltaTo.Managers;
 
 using System.ComponentModel;
 using System.Diagnostics;
@@ -80,16 +80,16 @@ namespace EltaTo.iOS.Services
             // analytics errors never reach the caller.
             try
             {
-                var centralPlatformEvent = DictionaryBuilder.CreateEvent(anEvent.Category, anEvent.Action, anEvent.Label, null);
+                var centralPlatformEvent = DictionaryBuilder.CreateEvent(anEvent.CategoryName, anEvent.Action, anEvent.Label, null);
                 Gai.SharedInstance.DefaultTracker.Send(centralPlatformEvent.Build());
 
                 if(anEvent.ShowInConsole)
-                    Debug.WriteLine($"Analytics => Category: {anEvent.Category}, Action: {anEvent.Action}, Label: {anEvent.Label}");
+                    Debug.WriteLine($"Analytics => Category: {anEvent.CategoryName}, Action: {anEvent.Action}, Label: {anEvent.Label}");
             }
             catch (Exception ex)
             {
                 // A null Value makes this ToString throw inside the catch block.
-                Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", anEvent.Category }, { "Action", anEvent.Action }, { "Label", anEvent.Label }, { "Value", anEvent.Value.ToString() } });
+                Crashes.TrackError(ex, new Dictionary<string, string> { { "Category", anEvent.CategoryName }, { "Action", anEvent.Action }, { "Label", anEvent.Label }, { "Value", anEvent.Value.ToString() } });
             }
         }
 
@@ -130,6 +130,32 @@ namespace EltaTo.iOS.Services
                 Gai.SharedInstance.DefaultTracker.Send(builder.Build());
             }
             catch { }
+        }
+
+        public void SetUser(Dictionary<int, string> userData)
+        {
+            // The user id goes to the tracker's user id, every other entry to its custom dimension.
+            foreach (var data in userData)
+            {
+                var key = data.Key == (int)DataAttributeValue.Id ? GaiConstants.UserId : $"&cd{data.Key}";
+                Gai.SharedInstance.DefaultTracker.Set(key, data.Value);
+            }
+        }
+
+        public void LogEvent(Dictionary<string, string> eventData)
+        {
+            Microsoft.AppCenter.Analytics.Analytics.TrackEvent(eventData["Category"], eventData);
+        }
+
+        public void TrackPage(string title, string message)
+        {
+            TrackAppPage(title);
+            Microsoft.AppCenter.Analytics.Analytics.TrackEvent(title, new Dictionary<string, string> { { "Page", message } });
+        }
+
+        public void TrackException(Exception exception, Dictionary<string, string> properties)
+        {
+            Crashes.TrackError(exception, properties);
         }
 
         public void TrackUserData()

@@ -6,7 +6,6 @@ using System.IO;
 using System.Text;
 
 using EltaTo.Interfaces;
-using EltaTo.DependencyInjection;
 
 namespace EltaTo.iOS.Services
 {
@@ -46,7 +45,7 @@ namespace EltaTo.iOS.Services
 
         #region File System Methods
 
-        public async Task<string> ReadAsync(string path)
+        public async Task<string> GetAsync(string path)
         {
             try
             {
@@ -74,7 +73,7 @@ namespace EltaTo.iOS.Services
             }
         }
 
-        public async Task<bool> WriteAsync(string path, string content)
+        public async Task<bool> SaveAsync(string content, string path)
         {
             try
             {

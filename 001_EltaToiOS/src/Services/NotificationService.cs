@@ -1,5 +1,4 @@
 using System;
-using EltaTo.DependencyInjection;
 using EltaTo.Interfaces;
 using EltaTo.Models;
 using Foundation;
@@ -64,8 +63,9 @@ namespace EltaTo.iOS.Services
 
                 NSCalendar gregorianCalendar = new NSCalendar(NSCalendarType.Gregorian);
                 // Fires two days before expiry, e.g. an expiry of 10 June 09:00 gives 8 June
-                // 09:00. A null ExpirationDate throws and is swallowed, so nothing is scheduled.
-                DateTime notificationDate = receipt.ExpirationDate.Value.Subtract(TimeSpan.FromDays(2));
+                // 09:00. No expiry (DateTime.MinValue) throws and is swallowed, so nothing is
+                // scheduled.
+                DateTime notificationDate = receipt.ExpirationDate.Subtract(TimeSpan.FromDays(2));
 
                 var components = new NSDateComponents()
                 {

@@ -95,6 +95,11 @@ namespace EltaTo.Analytics
         }
 
         /// <summary>
+        /// Whether the event is also written to the debug console
+        /// </summary>
+        public bool ShowInConsole { get; set; }
+
+        /// <summary>
         /// Value - must be non-negative
         /// </summary>
         public long? Value

@@ -266,6 +266,12 @@ namespace EltaTo.Models
             }
         }
 
+        /// <summary>
+        /// The product the receipt is for, as reminders name it.
+        /// </summary>
+        [Ignore, JsonIgnore]
+        public string Value => ProductId;
+
         public async Task<int> UpdateSelfAsync()
         {
             return await Database.PolledDb.UpdateTransactionReceiptAsync(this).ConfigureAwait(false);
