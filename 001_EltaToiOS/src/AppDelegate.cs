@@ -23,13 +23,18 @@ namespace EltaTo.iOS
         public TabBarController adminTabs;
         public UINavigationController settingsNav;
 
+        /// <summary>
+        /// The device's notification token, which the admin login page receives.
+        /// </summary>
+        public string Token => Settings.Current.NotificationToken;
+
         public override bool FinishedLaunching(UIApplication application, NSDictionary launchOptions)
         {
             Forms.Init();
-            FileFactory.Create = () => new FileService();
+            FileFactory.Create = () => FileService.Current;
             NotificationFactory.Create = () => new NotificationService();
             AnalyticsFactory.Create = () => AnalyticsService.Current;
-            DependencyService.Register<IFileService, FileService>();
+            DependencyService.RegisterSingleton<IFileService>(FileService.Current);
             DependencyService.Register<INotificationService, NotificationService>();
             DependencyService.Register<IAnalyticsService, AnalyticsService>();
             Settings.Current.ContentManager = new ContentManager();
@@ -40,12 +45,12 @@ namespace EltaTo.iOS
             AnalyticsManager.UpdateAnalyticsData();
             Settings.Current.CheckAdFree();
 
-            settingsNav = new UINavigationController(new SettingsViewController());
+            settingsNav = new UINavigationController(new SettingsViewController()) { TabBarItem = new UITabBarItem("Settings", null, 2) };
             adminTabs = new TabBarController();
             adminTabs.ViewControllers = new UIViewController[]
             {
-                new UINavigationController(new RootViewController()),
-                new UINavigationController(new DiscountCardViewController()),
+                new UINavigationController(new RootViewController()) { TabBarItem = new UITabBarItem("Home", null, 0) },
+                new UINavigationController(new DiscountCardViewController()) { TabBarItem = new UITabBarItem("Discount Card", null, 1) },
                 settingsNav
             };
 

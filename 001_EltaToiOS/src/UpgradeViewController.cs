@@ -6,7 +6,8 @@ using System.Threading.Tasks;
 using UIKit;
 using Xamarin.Essentials;
 using EltaTo.iOS.Managers;
-using EltaTo.iOS.TableCells;
+using EltaTo.iOS.Models;
+using EltaTo.iOS.Controls;
 using EltaTo.iOS.Views;
 using EltaTo.Managers;
 
@@ -68,9 +69,11 @@ namespace EltaTo.iOS
             base.ViewDidLoad();
             // Perform any additional setup after loading the view, typically from a nib.
 
-            _loadingOverlay = new LoadingOverlay(View.Bounds, "Loading");
+            _loadingOverlay = new LoadingOverlay(View.Bounds);
             View.AddSubview(_loadingOverlay);
             _loadingOverlay.Hidden = true;
+            Title = ScreenName;
+            NavigationItem.RightBarButtonItem = new UIBarButtonItem("Restore", UIBarButtonItemStyle.Plain, async (sender, args) => await RestoreMembership());
 
             // Only a full Internet state starts loading; states other than None and Internet
             // neither load nor subscribe for changes.
@@ -104,18 +107,18 @@ namespace EltaTo.iOS
             // no guard, so setting true twice subscribes twice and each event runs twice.
             set
             {
-                AppSettings inAppBillingSettings = AppSettings.Instance;
+                PurchaseManager inAppBillingSettings = PurchaseManager.Current;
                 if (value)
                 {
-                    inAppBillingSettings.ReceivedProductListNotification += ReceivedValidProducts;
-                    inAppBillingSettings.PurchaseDeferredNotification += PurchaseDeferred;
-                    inAppBillingSettings.PurchaseFailedNotification += PurchaseFailed;
-                    inAppBillingSettings.PurchaseDoneNotification += ProductPurchased;
-                    inAppBillingSettings.PurchaseCancelledNotification += PurchaseCancelled;
+                    inAppBillingSettings.ReceivedValidProducts += ReceivedValidProducts;
+                    inAppBillingSettings.PurchaseDeferred += PurchaseDeferred;
+                    inAppBillingSettings.PurchaseFailed += PurchaseFailed;
+                    inAppBillingSettings.ProductPurchased += ProductPurchased;
+                    inAppBillingSettings.PurchaseUserCanceled += PurchaseCancelled;
 
                     try
                     {
-                        PurchaseManager.Instance.InitialisePurchaseManager();
+                        PurchaseManager.Current.InitialisePurchaseManager();
                     }
                     catch (Exception ex)
                     {
@@ -185,6 +188,7 @@ namespace EltaTo.iOS
 
         void ReceivedValidProducts(object sender, EventArgs e)
         {
+            ReloadData();
             // Full product data cancels the timeout; partial data leaves the overlay up while the
             // timer runs.
             if (PurchaseManager.AllProductDataFetched)
@@ -268,7 +272,7 @@ namespace EltaTo.iOS
 
                 //Dispaly a message only if the account is not current. There could be a scenario where we receive multiple error messages per transaction
                 //and the list for both lists could be zero at the end of the function.
-                if (PurchaseManager.PurchaseManagerState != PurchaseManager.PurchaseManagerProcessState.PMStateRestorePurchasesSucceeded || !PurchaseManager.GetInstance().HasAccountExpired())
+                if (PurchaseManager.PurchaseManagerState != PurchaseManager.PurchaseManagerProcessState.PMStateRestorePurchasesSucceeded || !PurchaseManager.Current.HasAccountExpired())
                 {
                     //if we are unable to restore because of an error send a crash report
                     if (PurchaseManager.PurchaseManagerState != PurchaseManager.PurchaseManagerProcessState.PMStateRestorePurchasesSucceeded)
@@ -279,11 +283,11 @@ namespace EltaTo.iOS
                             IsRestoreCall = "1",
                             Version = PurchaseManager.PURCHASE_MANAGER_VERSION,
                             PMState = PurchaseManager.PurchaseManagerState.ToString(),
-                            PreviousPMState = PurchaseManager.GetInstance().PreviousPurchaseManagerState,
+                            PreviousPMState = PurchaseManager.Current.PreviousPurchaseManagerState,
                             IsServerValidateCall = "0"
                         };
 
-                        PurchaseManager.GetInstance().PopulateCustomReport(dict, "PMPurchaseUnsuccesfull");
+                        PurchaseManager.Current.PopulateCustomReport(dict, "PMPurchaseUnsuccesfull");
 
                         Messages.NoRestore(this);
                     }
@@ -313,14 +317,14 @@ namespace EltaTo.iOS
             {
                 Version = PurchaseManager.PURCHASE_MANAGER_VERSION,
                 PMState = PurchaseManager.PurchaseManagerState.ToString(),
-                PreviousPMState = PurchaseManager.GetInstance().PreviousPurchaseManagerState,
+                PreviousPMState = PurchaseManager.Current.PreviousPurchaseManagerState,
                 IsServerValidateCall = "0"
             };
 
 
             // Acts only on a successful subscription that has not been unsubscribed; other states
             // just hide the overlay.
-            if ( (PurchaseManager.PurchaseManagerState == PurchaseManager.PurchaseManagerProcessState.PMStateSubscribeToProductSucceeded) && ( ! PurchaseManager.GetInstance().UnSubscribed))
+            if ( (PurchaseManager.PurchaseManagerState == PurchaseManager.PurchaseManagerProcessState.PMStateSubscribeToProductSucceeded) && ( ! PurchaseManager.Current.UnSubscribed))
             {
 
 
@@ -337,7 +341,7 @@ namespace EltaTo.iOS
 
                     try
                     {
-                        PurchaseManager.GetInstance().SyncReceiptsWithServer();
+                        PurchaseManager.Current.SyncReceiptsWithServer();
 
                     }
                     catch
@@ -347,7 +351,7 @@ namespace EltaTo.iOS
 
                     // With receipts still waiting to sync, an expired account restores on a
                     // background thread and a current one syncs on the main thread.
-                    if (PurchaseManager.GetInstance().HasAccountExpired())
+                    if (PurchaseManager.Current.HasAccountExpired())
                     {
 
                         Task.Run(async () => await  RestoreMembership());
@@ -403,16 +407,96 @@ namespace EltaTo.iOS
             {
                 // A new table source is built on the main thread so rows reflect the current
                 // purchase state.
-                TableView.Source = new UpgradeViewTableSource(this);
+                TableView.Source = new UpgradeSource(this);
             });
         }
 
         private void attachEvents()
         {
+            detachEvents();
+            PurchaseManager.Current.ReceivedValidProducts += ReceivedValidProducts;
+            PurchaseManager.Current.PurchaseDeferred += PurchaseDeferred;
+            PurchaseManager.Current.PurchaseFailed += PurchaseFailed;
+            PurchaseManager.Current.ProductPurchased += ProductPurchased;
+            PurchaseManager.Current.PurchaseUserCanceled += PurchaseCancelled;
+            PurchaseManager.Current.InAppProductRestored += ProductsRestored;
         }
 
         private void detachEvents()
         {
+            PurchaseManager.Current.ReceivedValidProducts -= ReceivedValidProducts;
+            PurchaseManager.Current.PurchaseDeferred -= PurchaseDeferred;
+            PurchaseManager.Current.PurchaseFailed -= PurchaseFailed;
+            PurchaseManager.Current.ProductPurchased -= ProductPurchased;
+            PurchaseManager.Current.PurchaseUserCanceled -= PurchaseCancelled;
+            PurchaseManager.Current.InAppProductRestored -= ProductsRestored;
+        }
+
+        /// <summary>
+        /// The home screen, whose spinner shows while a plan is changed.
+        /// </summary>
+        public RootViewController RootView => (TabBarController?.ViewControllers[0] as UINavigationController)?.ViewControllers[0] as RootViewController;
+
+        /// <summary>
+        /// Shows the popup over this screen until a choice is made in it.
+        /// </summary>
+        public Task AddAlertPopupAsync(UpgradePopupView popup, string key)
+        {
+            var host = new UIViewController { Title = key };
+            host.View.AddSubview(popup);
+            popup.OnSelectedCard += index => host.DismissViewController(true, null);
+            PresentViewController(host, true, null);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Asks the store for the user's purchases; ProductsRestored tells what it found.
+        /// </summary>
+        Task RestoreMembership()
+        {
+            _isRestoring = true;
+            PurchaseManager.Current.RestoreFromTransactions();
+            return Task.CompletedTask;
+        }
+
+        void ProductsRestored(object sender, EventArgs e)
+        {
+            if (!_isRestoring)
+                return;
+            _isRestoring = false;
+            InvokeOnMainThread(() =>
+            {
+                if (PurchaseManager.PurchaseManagerState == PurchaseManager.PurchaseManagerProcessState.PMStateRestorePurchasesSucceeded)
+                    SyncMembership();
+                else
+                    PurchaseFailed(sender, e);
+            });
+        }
+
+        /// <summary>
+        /// Shows the purchases on the screen while the receipts go to the server.
+        /// </summary>
+        Task SyncMembership()
+        {
+            ReloadData();
+            PromptMembershipStatus();
+            return Task.CompletedTask;
+        }
+
+        bool HasSubscribedToProduct()
+        {
+            return !PurchaseManager.Current.HasAccountExpired();
+        }
+
+        /// <summary>
+        /// Tells the user until when the app is ad free, or that it is not.
+        /// </summary>
+        void PromptMembershipStatus()
+        {
+            var message = HasSubscribedToProduct() ? $"Thank you! Ads are removed until {Settings.Current.AdFreeExpiration:d}." : "No purchase is active.";
+            var alert = UIAlertController.Create("Remove Ads", message, UIAlertControllerStyle.Alert);
+            alert.AddAction(UIAlertAction.Create("OK", UIAlertActionStyle.Default, null));
+            PresentViewController(alert, true, null);
         }
 
         private void ShowMissingPurchaseAlert()

@@ -560,6 +560,11 @@ namespace EltaTo
 					_pinValue = value;
 					Preferences.Set(KEY_PIN, value);
 				}
+				// The PIN Lock switch shows whether a PIN is stored.
+				if(_pinProtectedSetting != null)
+				{
+					_pinProtectedSetting.Value = (string.IsNullOrWhiteSpace(value) == false);
+				}
 			}
 		}
 

@@ -50,7 +50,7 @@ namespace EltaTo
         public string Description { get { return _description; } set { _description = value; } }
 
         [JsonProperty("url")]
-        public string SubUrl { set { _subUrl = value; } }
+        public string SubUrl { get { return _subUrl; } set { _subUrl = value; } }
 
         [JsonProperty("remoteIcon")]
         public string RemoteIcon { set { _remoteIcon = value; } }

@@ -34,9 +34,28 @@ namespace LocalAuthentication
 namespace MessageUI
 {
 	/// <summary>No mail account is set up on the device.</summary>
+	public enum MFMailComposeResult { Cancelled, Saved, Sent, Failed }
+
+	public class MFComposeResultEventArgs : EventArgs
+	{
+		public MFComposeResultEventArgs(MFMailComposeViewController controller, MFMailComposeResult result, NSError error) { Controller = controller; Result = result; Error = error; }
+		public MFMailComposeViewController Controller { get; }
+		public MFMailComposeResult Result { get; }
+		public NSError Error { get; }
+	}
+
 	public class MFMailComposeViewController : UINavigationController
 	{
 		public static bool CanSendMail => false;
+
+		public string[] ToRecipients { get; private set; }
+		public string Subject { get; private set; }
+		public string MessageBody { get; private set; }
+		public event EventHandler<MFComposeResultEventArgs> Finished;
+
+		public void SetToRecipients(string[] recipients) => ToRecipients = recipients;
+		public void SetSubject(string subject) => Subject = subject;
+		public void SetMessageBody(string body, bool isHtml) => MessageBody = body;
 	}
 }
 

@@ -13,7 +13,7 @@ namespace UIKit
 {
 	/// <summary>
 	/// The visible screen is window root → selected tab → top of the navigation stack → topmost presented controller.
-	/// Commands: show, tab N, tap TEXT, type TEXT, search, row N, alert TEXT, back, quit.
+	/// Commands: show, tab N, tap TEXT (a row with a switch turns its switch), type TEXT, search, row N, alert TEXT, back, quit.
 	/// </summary>
 	public static class ScreenConsole
 	{
@@ -274,6 +274,15 @@ namespace UIKit
 				if (cellButton != null)
 				{
 					cellButton.SendActionForControlEvents(UIControlEvent.TouchUpInside);
+					return null;
+				}
+				// A row with a switch is turned by its switch, as a finger on the switch does.
+				var cellSwitch = Rows(table).Select(p => table.CellAt(p)).Where(c => Try(() => CellText(c)).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
+					.SelectMany(Visible).OfType<UISwitch>().FirstOrDefault(s => s.Enabled);
+				if (cellSwitch != null)
+				{
+					cellSwitch.On = !cellSwitch.On;
+					cellSwitch.SendActionForControlEvents(UIControlEvent.ValueChanged);
 					return null;
 				}
 				var path = Rows(table).FirstOrDefault(p => Same(Try(() => CellText(table.CellAt(p))), text))

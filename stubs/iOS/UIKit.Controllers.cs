@@ -457,10 +457,38 @@ namespace UIKit
 	{
 		protected UIActivityItemProvider() { }
 		public UIActivityItemProvider(NSObject placeholderItem) { }
+
+		/// <summary>What the share sheet shares.</summary>
+		public virtual NSObject Item => null;
+	}
+
+	public class UIActivity : NSObject
+	{
+	}
+
+	/// <summary>The share sheet: keeps its items; nothing is shared.</summary>
+	public class UIActivityViewController : UIViewController
+	{
+		public UIActivityViewController(NSObject[] activityItems, UIActivity[] applicationActivities) { ActivityItems = activityItems; }
+
+		public NSObject[] ActivityItems { get; }
+		public NSString[] ExcludedActivityTypes { get; set; }
+	}
+
+	public class UIPasteboard : NSObject
+	{
+		public static UIPasteboard General { get; } = new UIPasteboard();
+		public string String { get; set; }
 	}
 
 	public class UIPrintFormatter : NSObject
 	{
+	}
+
+	public class UIViewPrintFormatter : UIPrintFormatter
+	{
+		internal UIViewPrintFormatter(UIView view) { View = view; }
+		public UIView View { get; }
 	}
 
 	public class UIPrintPageRenderer : NSObject
@@ -468,7 +496,39 @@ namespace UIKit
 		readonly List<UIPrintFormatter> _formatters = new List<UIPrintFormatter>();
 
 		public nfloat HeaderHeight { get; set; }
+		/// <summary>Nothing is laid out: each formatter fills one page.</summary>
+		public virtual nint NumberOfPages => _formatters.Count;
 		public void AddPrintFormatter(UIPrintFormatter formatter, nint startingAtPageAtIndex) => _formatters.Add(formatter);
 		public virtual void DrawHeaderForPage(nint index, CGRect headerRect) { }
+	}
+
+	public delegate void UIPrintInteractionCompletionHandler(UIPrintInteractionController printInteractionController, bool completed, NSError error);
+
+	/// <summary>Prints on no printer: presenting runs the renderer over its pages (headers drawn only when HeaderHeight is set, as
+	/// UIKit does) and keeps the text each page drew.</summary>
+	public class UIPrintInteractionController : NSObject
+	{
+		public static UIPrintInteractionController SharedPrintController { get; } = new UIPrintInteractionController();
+
+		public UIPrintPageRenderer PrintPageRenderer { get; set; }
+
+		/// <summary>The text drawn on each page of the last print, in page order.</summary>
+		public List<string> PrintedPages { get; } = new List<string>();
+
+		public bool Present(bool animated, UIPrintInteractionCompletionHandler completion)
+		{
+			var renderer = PrintPageRenderer;
+			PrintedPages.Clear();
+			for (nint i = 0; renderer != null && i < renderer.NumberOfPages; i++)
+			{
+				UIStringDrawing.Page = new System.Text.StringBuilder();
+				if (renderer.HeaderHeight > 0)
+					renderer.DrawHeaderForPage(i, new CGRect(0, 0, 612, renderer.HeaderHeight));
+				PrintedPages.Add(UIStringDrawing.Page.ToString());
+			}
+			UIStringDrawing.Page = null;
+			completion?.Invoke(this, PrintedPages.Count > 0, null);
+			return true;
+		}
 	}
 }

@@ -102,8 +102,15 @@ namespace UIKit
 
 	public static class UIStringDrawing
 	{
-		/// <summary>Nothing is drawn; the size the string would take on one line is given back.</summary>
-		public static CGSize DrawString(this NSString str, CGRect rect, UIFont font) => new CGSize(Math.Min(rect.Width, str.ToString().Length * font.PointSize * 0.5), font.PointSize);
+		/// <summary>The page being printed, which keeps the text drawn on it.</summary>
+		internal static System.Text.StringBuilder Page;
+
+		/// <summary>Nothing is drawn (the text is kept while a page prints); the size the string would take on one line is given back.</summary>
+		public static CGSize DrawString(this NSString str, CGRect rect, UIFont font)
+		{
+			Page?.AppendLine(str.ToString());
+			return new CGSize(Math.Min(rect.Width, str.ToString().Length * font.PointSize * 0.5), font.PointSize);
+		}
 	}
 
 	public class UIResponder : NSObject
@@ -224,6 +231,7 @@ namespace UIKit
 		public NSLayoutDimension WidthAnchor => new NSLayoutDimension(this, NSLayoutAttribute.Width);
 		public NSLayoutDimension HeightAnchor => new NSLayoutDimension(this, NSLayoutAttribute.Height);
 		public UILayoutGuide SafeAreaLayoutGuide => new UILayoutGuide(this);
+		public UIViewPrintFormatter ViewPrintFormatter => new UIViewPrintFormatter(this);
 
 		/// <summary>There is no layout pass: only LayoutIfNeeded runs <see cref="LayoutSubviews"/>.</summary>
 		public void SetNeedsLayout() { }

@@ -141,8 +141,8 @@ namespace WebKit
 		public virtual void RunJavaScriptAlertPanel(WKWebView webView, string message, WKFrameInfo frame, Action completionHandler) => completionHandler();
 	}
 
-	/// <summary>Loads nothing: each navigation is asked of the delegate's DecidePolicy and, when allowed, reported as started,
-	/// committed and finished (EstimatedProgress goes to 1), and kept in the back-forward list.</summary>
+	/// <summary>Loads nothing: each navigation is asked of the delegate's DecidePolicy and, when allowed, reported as started
+	/// (answered with <see cref="ResponseStatus"/> when set), committed and finished (EstimatedProgress goes to 1), and kept in the back-forward list.</summary>
 	public class WKWebView : UIView
 	{
 		readonly List<string> _scripts = new List<string>();
@@ -168,13 +168,38 @@ namespace WebKit
 		/// <summary>Every script run, oldest first.</summary>
 		public string[] EvaluatedScripts { get { lock (_scripts) return _scripts.ToArray(); } }
 
-		public WKNavigation LoadRequest(NSUrlRequest request) => Navigate(request, WKNavigationType.Other, () =>
+		/// <summary>Test hook: when set, each load answers with this HTTP status, which the delegate may refuse (the load then fails).</summary>
+		public nint? ResponseStatus { get; set; }
+
+		public WKNavigation LoadRequest(NSUrlRequest request) => Navigate(request, WKNavigationType.Other, () => AddToHistory(request.Url));
+
+		/// <summary>Follows a link on the page as a tap does. A link aimed at a new window comes with no target frame and,
+		/// when allowed, is loaded in the web view that the UI delegate creates (none: nothing opens).</summary>
+		public WKNavigation ClickLink(NSUrl url, bool newWindow = false)
+		{
+			var request = new NSUrlRequest(url);
+			if (!newWindow)
+				return Navigate(request, WKNavigationType.LinkActivated, () => AddToHistory(url));
+			var action = new WKNavigationAction { Request = request, NavigationType = WKNavigationType.LinkActivated };
+			void Decided(WKNavigationActionPolicy policy)
+			{
+				if (policy == WKNavigationActionPolicy.Allow)
+					UIDelegate?.CreateWebView(this, new WKWebViewConfiguration(), action, new WKWindowFeatures())?.LoadRequest(request);
+			}
+			if (NavigationDelegate != null)
+				NavigationDelegate.DecidePolicy(this, action, Decided);
+			else
+				Decided(WKNavigationActionPolicy.Allow);
+			return null;
+		}
+
+		void AddToHistory(NSUrl url)
 		{
 			var list = BackForwardList;
 			list.Items.RemoveRange(list.Index + 1, list.Items.Count - list.Index - 1);
-			list.Items.Add(new WKBackForwardListItem(request.Url));
+			list.Items.Add(new WKBackForwardListItem(url));
 			list.Index = list.Items.Count - 1;
-		});
+		}
 
 		public WKNavigation GoBack() => CanGoBack ? Navigate(new NSUrlRequest(BackForwardList.BackItem.Url), WKNavigationType.BackForward, () => BackForwardList.Index--) : null;
 		public WKNavigation GoForward() => CanGoForward ? Navigate(new NSUrlRequest(BackForwardList.ForwardItem.Url), WKNavigationType.BackForward, () => BackForwardList.Index++) : null;
@@ -196,6 +221,18 @@ namespace WebKit
 				IsLoading = true;
 				EstimatedProgress = 0.1;
 				NavigationDelegate?.DidStartProvisionalNavigation(this, navigation);
+				if (ResponseStatus is nint status && NavigationDelegate != null)
+				{
+					var refused = false;
+					NavigationDelegate.DecidePolicy(this, new WKNavigationResponse { Response = new NSHttpUrlResponse(request.Url, status), IsForMainFrame = true },
+						p => refused = p != WKNavigationResponsePolicy.Allow);
+					if (refused)
+					{
+						IsLoading = false;
+						NavigationDelegate.DidFailProvisionalNavigation(this, navigation, new NSError(new NSString("WebKitErrorDomain"), 102));
+						return;
+					}
+				}
 				commitToHistory();
 				NavigationDelegate?.DidCommitNavigation(this, navigation);
 				EstimatedProgress = 1;

@@ -29,6 +29,7 @@ namespace EltaTo.Tests
 			Environment.SetEnvironmentVariable("PREFERENCES_FILE", Path.Combine(DataFolder, "preferences.json"));
 			typeof(Settings).GetField("_settings", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 			ConfigurationManager.Current.Config = null;
+			typeof(TransactionManager).GetField("Restored", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(TransactionManager.Current, null);
 			LogManager.Current.Clear();
 			UberDatabase.Instance = null;
 			UberDatabase.Initialize();

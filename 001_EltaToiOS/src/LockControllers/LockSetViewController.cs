@@ -41,6 +41,7 @@ namespace EltaTo.iOS.LockControllers
         [SecuritySafeCritical]
         public override void DidReceiveMemoryWarning()
         {
+            base.DidReceiveMemoryWarning();
         }
 
         [SecuritySafeCritical]
@@ -190,6 +191,7 @@ namespace EltaTo.iOS.LockControllers
                 _pinEntry.Placeholder = "";
                 return;
             }
+            _options.CallbackHandler(false, "");
         }
 
         public override UIModalPresentationStyle ModalPresentationStyle
@@ -226,10 +228,44 @@ namespace EltaTo.iOS.LockControllers
         [SecuritySafeCritical]
         public override void ViewDidAppear(bool animated)
         {
+            base.ViewDidAppear(animated);
+            // Checking a PIN offers biometrics at once, unless the caller defers them.
+            if (_isVerifying && !_options.DeferBiometricsID)
+            {
+                ShowTouchAuthentication();
+            }
         }
 
         public override void ViewDidDisappear(bool animated)
         {
+            base.ViewDidDisappear(animated);
+            _authContext?.Invalidate();
+            _authContext = null;
+            _isAuthIdVerificationVisible = false;
+        }
+
+        private void OnEnrollAlertClosed(UIAlertAction action)
+        {
+            // Without enrolled fingers the PIN is entered instead.
+            _authContext = null;
+            _pinEntry.BecomeFirstResponder();
+        }
+
+        [SecuritySafeCritical]
+        private void OnResetSelected(UIAlertAction action)
+        {
+            // The device passcode lifts the lockout and stands in for the PIN.
+            _authContext.EvaluatePolicy(LAPolicy.DeviceOwnerAuthentication, "Enter your passcode to continue", (bool success, NSError error) =>
+            {
+                InvokeOnMainThread(() =>
+                {
+                    _isAuthIdVerificationVisible = false;
+                    if (success)
+                    {
+                        _options.CallbackHandler(true, "");
+                    }
+                });
+            });
         }
 
         private void ShowAlert(string title, string message, Action<UIAlertAction> cancelCallback)

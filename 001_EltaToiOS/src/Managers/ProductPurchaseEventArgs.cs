@@ -9,14 +9,13 @@ namespace EltaTo.iOS.Managers
     /// </summary>
     public class ProductPurchaseEventArgs : EventArgs
     {
-        public InAppBillingProduct Product
-        {
-            set { }
-        }
+        public InAppBillingProduct Product { get; set; }
 
-        public InAppBillingPurchase Purchase
-        {
-            set { }
-        }
+        public InAppBillingPurchase Purchase { get; set; }
+
+        /// <summary>
+        /// True when the user had bought the product before.
+        /// </summary>
+        public bool IsRenewed { get; set; }
     }
 }

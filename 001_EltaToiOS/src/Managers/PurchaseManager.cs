@@ -6,6 +6,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using EltaTo.Models;
+using EltaTo.DataAccessLayer;
+using Microsoft.AppCenter.Crashes;
 
 namespace EltaTo.iOS.Managers
 {
@@ -15,7 +17,21 @@ namespace EltaTo.iOS.Managers
     /// </summary>
     public class PurchaseManager : IDisposable
     {
+        public const string PURCHASE_MANAGER_VERSION = "1";
+
+        public enum PurchaseManagerProcessState
+        {
+            PMStateIdle,
+            PMStateRestorePurchasesSucceeded,
+            PMStateRestorePurchasesFailed,
+            PMStateSubscribingToProduct,
+            PMStateSubscribeToProductSucceeded,
+            PMStateSubscribeToProductFailed
+        }
+
         static PurchaseManager _purchaseManager;
+        static PurchaseManagerProcessState _purchaseManagerState;
+        static string _previousPurchaseManagerState;
         // Store a list of the products that are available
         List<InAppBillingProduct> _availableProducts;
         bool hasReceivedProducts;
@@ -92,6 +108,7 @@ namespace EltaTo.iOS.Managers
                 // from the previous one.
                 this.PurchasedProducts = new List<InAppBillingPurchase>(products);
                 this.HasReceivedPurchases = true;
+                await KeepRestoredReceipts();
                 OnReceivedValidPurchasedProducts(EventArgs.Empty);
             });
 
@@ -122,9 +139,6 @@ namespace EltaTo.iOS.Managers
             }
         }
 
-        /// <summary>
-        /// Write-only; the flag is read only by the debug output in OnReceivedValidProducts.
-        /// </summary>
         public bool HasReceivedProducts
         {
             set
@@ -155,11 +169,13 @@ namespace EltaTo.iOS.Managers
 
         public List<InAppBillingProduct> AllProducts
         {
+            get => allProducts;
             set => allProducts = value;
         }
 
         public List<InAppBillingPurchase> PurchasedProducts
         {
+            get => purchasedProducts;
             set => purchasedProducts = value;
         }
 
@@ -170,6 +186,45 @@ namespace EltaTo.iOS.Managers
         {
             set => _availableProducts = value;
         }
+
+        /// <summary>
+        /// True once the store has answered with every product that was asked for.
+        /// </summary>
+        public static bool AllProductDataFetched => Current.hasReceivedProducts && Current.allProducts?.Count == Enum.GetNames(typeof(ItemType)).Length;
+
+        /// <summary>
+        /// The listed products that the user has not bought.
+        /// </summary>
+        public static List<InAppBillingProduct> ProductsEligibleForOffers => Current.allProducts?.Where(p => Current.purchasedProducts?.Any(b => b.ProductId == p.ProductId) != true).ToList();
+
+        public static PurchaseManagerProcessState PurchaseManagerState
+        {
+            get => _purchaseManagerState;
+            set
+            {
+                _previousPurchaseManagerState = _purchaseManagerState.ToString();
+                _purchaseManagerState = value;
+            }
+        }
+
+        /// <summary>
+        /// Purchases in the store's history that have no receipt here yet.
+        /// </summary>
+        public static List<InAppBillingPurchase> ProductsToRestore { get; private set; } = new List<InAppBillingPurchase>();
+
+        /// <summary>
+        /// Receipts that the server has not answered for yet.
+        /// </summary>
+        public static List<TransactionReceipt> ProductsToServer => TransactionManager.Current.Receipts?.Where(r => !r.IsValidated).ToList() ?? new List<TransactionReceipt>();
+
+        public static bool MustSyncReceipts { get; set; }
+
+        public string PreviousPurchaseManagerState => _previousPurchaseManagerState;
+
+        /// <summary>
+        /// True when the last purchase does not renew by itself.
+        /// </summary>
+        public bool UnSubscribed { get; private set; }
 
 
         /// <summary>
@@ -274,10 +329,154 @@ namespace EltaTo.iOS.Managers
 
         void TransactionRestored(object sender, EventArgs e)
         {
+            SetPurchasedProductsFromTransactions();
         }
 
+        /// <summary>
+        /// Asks the store to restore the purchases; InAppProductRestored tells when they are kept.
+        /// </summary>
         public void RestoreFromTransactions()
         {
+            InAppBillingManager.Current.TransactionRestored -= TransactionRestored;
+            InAppBillingManager.Current.TransactionRestored += TransactionRestored;
+            InAppBillingManager.Current.RestoreTransactions();
+        }
+
+        /// <summary>
+        /// Tells a new subscriber of products already received; otherwise the query started by
+        /// the constructor tells it.
+        /// </summary>
+        public void InitialisePurchaseManager()
+        {
+            if (hasReceivedProducts)
+                OnReceivedValidProducts(EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Buys a product: a completed purchase is kept as a receipt and raises ProductPurchased;
+        /// one that does not complete raises PurchaseFailed.
+        /// </summary>
+        public async Task Purchase(string productId)
+        {
+            bool isRenewed = TransactionManager.Current.Receipts?.Any(r => r.ProductId == productId) == true;
+            PurchaseManagerState = PurchaseManagerProcessState.PMStateSubscribingToProduct;
+            InAppBillingPurchase purchase = null;
+            try
+            {
+                purchase = await InAppBillingManager.Current.PurchaseAsync(productId);
+            }
+            catch (InAppBillingPurchaseException e) when (e.PurchaseError == PurchaseError.UserCancelled)
+            {
+                OnPurchaseUserCanceled(EventArgs.Empty);
+                return;
+            }
+            catch (Exception e)
+            {
+                LogManager.Current.Log("Purchase of " + productId + " failed: " + e.Message, true);
+            }
+
+            if (purchase == null)
+            {
+                PurchaseManagerState = PurchaseManagerProcessState.PMStateSubscribeToProductFailed;
+                OnPurchaseFailed(EventArgs.Empty);
+            }
+            else if (purchase.State == PurchaseState.Deferred)
+            {
+                OnPurchaseDeferred(EventArgs.Empty);
+            }
+            else
+            {
+                UnSubscribed = !purchase.AutoRenewing;
+                (purchasedProducts ??= new List<InAppBillingPurchase>()).Add(purchase);
+                await KeepReceipt(purchase);
+                PurchaseManagerState = PurchaseManagerProcessState.PMStateSubscribeToProductSucceeded;
+                OnProductPurchased(new ProductPurchaseEventArgs { Product = allProducts?.FirstOrDefault(p => p.ProductId == productId), Purchase = purchase, IsRenewed = isRenewed });
+            }
+        }
+
+        /// <summary>
+        /// Keeps the receipt of a completed purchase and hands the user's receipts to the
+        /// TransactionManager; a receipt that has not expired makes the app ad free until it does
+        /// and schedules its renewal reminder.
+        /// </summary>
+        async Task KeepReceipt(InAppBillingPurchase purchase)
+        {
+            var product = allProducts?.FirstOrDefault(p => p.ProductId == purchase.ProductId);
+            var receipt = await TransactionReceiptRepository.Current.Save(new TransactionReceipt
+            {
+                ReceiptId = purchase.PurchaseToken,
+                TransactionId = purchase.Id,
+                UserGuid = Settings.Current.UserGuid,
+                ProductId = purchase.ProductId,
+                Price = (product?.MicrosPrice ?? 0) / 1000000m,
+                FormattedPrice = product?.LocalizedPrice,
+                Description = product?.Description,
+                PurchaseDate = purchase.TransactionDateUtc,
+                // The five-year plan runs five years, the others one.
+                ExpirationDate = purchase.TransactionDateUtc.ToLocalTime().AddYears(purchase.ProductId.Contains("five_years") ? 5 : 1),
+                PurchaseType = purchase.AutoRenewing ? TransactionReceipt.TransactionType.SubscriptionAutoRenewable : TransactionReceipt.TransactionType.SubscriptionNonRenewable
+            });
+            TransactionManager.Current.OperatingSystem = TransactionReceipt.OSType.iOS;
+            await TransactionManager.Current.Restore(Settings.Current.UserGuid);
+
+            if (receipt.ExpirationDate > DateTime.Now)
+            {
+                Settings.Current.IsAdFree = true;
+                Settings.Current.AdFreeExpiration = receipt.ExpirationDate;
+                Settings.Current.AdFreeProductId = receipt.ProductId;
+                NotificationManager.Current.Service.CreateLocalNotification(receipt);
+            }
+        }
+
+        /// <summary>
+        /// Keeps a receipt for each purchase in the history that has none, then tells the
+        /// subscribers whether the restore found any purchase.
+        /// </summary>
+        async Task KeepRestoredReceipts()
+        {
+            var kept = (await TransactionReceiptRepository.Current.GetByUser(Settings.Current.UserGuid)).Select(r => r.TransactionId).ToList();
+            ProductsToRestore = purchasedProducts.Where(p => !kept.Contains(p.Id)).ToList();
+            while (ProductsToRestore.Count > 0)
+            {
+                await KeepReceipt(ProductsToRestore[0]);
+                ProductsToRestore.RemoveAt(0);
+            }
+            PurchaseManagerState = purchasedProducts.Count > 0 ? PurchaseManagerProcessState.PMStateRestorePurchasesSucceeded : PurchaseManagerProcessState.PMStateRestorePurchasesFailed;
+            OnInAppProductRestored(EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// True when the app is not ad free, or its subscription has run out.
+        /// </summary>
+        public bool HasAccountExpired()
+        {
+            return !Settings.Current.IsAdFree || Settings.Current.AdFreeExpiration < DateTime.Now;
+        }
+
+        /// <summary>
+        /// Sends the report to crash reporting under the error's name.
+        /// </summary>
+        public void PopulateCustomReport(CrashReportModel report, string errorName)
+        {
+            Crashes.TrackError(new Exception(errorName), typeof(CrashReportModel).GetProperties().ToDictionary(p => p.Name, p => (string)p.GetValue(report)));
+        }
+
+        /// <summary>
+        /// Uploads the receipts that the server has not saved, in the background.
+        /// </summary>
+        public void SyncReceiptsWithServer()
+        {
+            Task.Run(async () =>
+            {
+                try
+                {
+                    await TransactionManager.Current.SendTransactions();
+                }
+                catch (Exception e)
+                {
+                    LogManager.Current.Log("Sending receipts failed: " + e.Message, true);
+                }
+            });
         }
 
         #region IDisposable Support

@@ -82,6 +82,38 @@ namespace EltaTo.iOS.Models
 
         #region UITable Methods
 
+        /// <summary>
+        /// One row per pharmacy; with none, one row for the status.
+        /// </summary>
+        public override nint RowsInSection(UITableView tableview, nint section)
+        {
+            return _results?.Count > 0 ? _results.Count : (_status == null ? 0 : 1);
+        }
+
+        public override nfloat GetHeightForRow(UITableView tableView, Foundation.NSIndexPath indexPath)
+        {
+            return _rowHeight;
+        }
+
+        public override UITableViewCell GetCell(UITableView tableView, Foundation.NSIndexPath indexPath)
+        {
+            if (!(_results?.Count > 0))
+            {
+                var statusCell = new UITableViewCell(UITableViewCellStyle.Default, "Status");
+                statusCell.TextLabel.Text = _status;
+                return statusCell;
+            }
+
+            tableView.RegisterClassForCellReuse(typeof(Views.LocationCell), Views.LocationCell.CellId);
+            var cell = (Views.LocationCell)tableView.DequeueReusableCell(Views.LocationCell.CellId, indexPath);
+            cell.UpdateData(_results[indexPath.Row], indexPath.Row);
+            cell.PhoneButtonCallBack -= PhoneButtonCallBack;
+            cell.PhoneButtonCallBack += PhoneButtonCallBack;
+            cell.DirectionButtonCallBack -= DirectionButtonCallBack;
+            cell.DirectionButtonCallBack += DirectionButtonCallBack;
+            return cell;
+        }
+
         public override void RowSelected(UITableView tableView, Foundation.NSIndexPath indexPath)
         {
             // Rows do nothing when tapped; the buttons do the work.

@@ -4,8 +4,8 @@ using EltaTo.Models;
 namespace EltaTo.iOS.Models
 {
     /// <summary>
-    /// Holds one search row; the constructor taking a result fills only TitleText, and Title,
-    /// Subtitle and Url stay null.
+    /// Holds one search row; the constructor taking a result copies its title, subtitle, url and
+    /// auxiliary flag.
     /// </summary>
     public class SearchWebItem
     {
@@ -26,9 +26,11 @@ namespace EltaTo.iOS.Models
 
         public SearchWebItem(WebSearchResultItem source)
         {
-            _isAuxiliary = false;
-            // A null source.Title probably makes the NSAttributedString constructor throw.
-            _titleText = new NSAttributedString(source.Title);
+            _isAuxiliary = source.IsAuxiliary;
+            _title = source.Title;
+            _subtitle = source.Subtitle;
+            _url = source.Url;
+            _titleText = new NSAttributedString(source.Title ?? string.Empty);
         }
 
         #region Properties
@@ -82,7 +84,17 @@ namespace EltaTo.iOS.Models
         }
 
         /// <summary>
-        /// Rows use this for display and selection, not Title.
+        /// The row's title as the cell shows it.
+        /// </summary>
+        public string Term => _title;
+
+        /// <summary>
+        /// The row's subtitle as the cell shows it.
+        /// </summary>
+        public string Source => _subtitle;
+
+        /// <summary>
+        /// Rows use this for selection, not Title.
         /// </summary>
         public NSAttributedString TitleText
         {

@@ -1,11 +1,9 @@
 using System;
 using UIKit;
 using System.Collections.Generic;
-using EltaTo.iOS.Controls;
-using EltaTo.Settings;
-using EltaTo.Notifications;
+using static EltaTo.Settings;
 using EltaTo.Interfaces;
-using EltaTo.DependencyInjection;
+using DependencyService = Xamarin.Forms.DependencyService;
 using EltaTo.iOS.Views;
 
 namespace EltaTo.iOS.Models
@@ -15,7 +13,7 @@ namespace EltaTo.iOS.Models
         #region Variables
 
         SettingsViewController _viewController = null;
-        List<SwitchCell> _switches;
+        List<SwitchCell> _switches = new List<SwitchCell>();
 
         #endregion
 
@@ -44,9 +42,10 @@ namespace EltaTo.iOS.Models
         [System.Security.SecurityCritical]
         public override void RowSelected(UITableView tableView, Foundation.NSIndexPath indexPath)
         {
-            ApplicationSetting item = (ApplicationSetting)_viewController.GetItem(indexPath.Row);
+            ApplicationSetting item = (ApplicationSetting)_viewController.GetItem(RowIndex(indexPath));
 
             OnRowSelectedAction(item);
+            OnSettingAction(item);
         }
 
         #endregion

@@ -2,6 +2,7 @@ using EltaTo.Enums;
 using EltaTo.Helpers;
 using EltaTo.iOS.Extensions;
 using EltaTo.iOS.Helpers;
+using EltaTo.iOS.Views;
 using Foundation;
 using SafariServices;
 using System.Collections.Generic;
@@ -21,6 +22,18 @@ namespace EltaTo.iOS.Models
             _rootView = rootView;
         }
 
+        public override nint GetItemsCount(UICollectionView collectionView, nint section)
+        {
+            return WebApplications?.Count ?? 0;
+        }
+
+        public override UICollectionViewCell GetCell(UICollectionView collectionView, NSIndexPath indexPath)
+        {
+            var cell = (TileCell)collectionView.DequeueReusableCell(TileCell.CellId, indexPath);
+            cell.WebApp = WebApplications.ElementAt(indexPath.Row);
+            return cell;
+        }
+
         public override void ItemSelected(UICollectionView collectionView, NSIndexPath indexPath)
         {
             // WebApplications must be set before a tap arrives; the row index maps straight to a
@@ -28,6 +41,9 @@ namespace EltaTo.iOS.Models
             var selectedWebApplication = WebApplications.ElementAt(indexPath.Row);
             switch (selectedWebApplication.ServiceType)
             {
+                case ServiceTypes.Web:
+                    _rootView.LoadWebView(selectedWebApplication.URL);
+                    break;
                 case ServiceTypes.Tutorials:
                     {
                         var url = selectedWebApplication.Address;

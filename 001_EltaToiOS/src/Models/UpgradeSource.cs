@@ -2,13 +2,14 @@ using System;
 using UIKit;
 using System.Collections.Generic;
 using EltaTo.iOS.Controls;
-using EltaTo.DependencyInjection;
 using EltaTo.Utilities;
 using Plugin.InAppBilling;
 using EltaTo.HelperMethods;
 using EltaTo.Interfaces;
 using System.Threading.Tasks;
 using EltaTo.iOS.Views;
+using EltaTo.iOS.Managers;
+using System.Linq;
 
 namespace EltaTo.iOS.Models
 {
@@ -19,6 +20,15 @@ namespace EltaTo.iOS.Models
         UpgradeViewController _viewController = null;
         float _rowHeight;
         List<UpgradeCell> _buttons = null;
+
+        #endregion
+
+        #region Properties
+
+        /// <summary>
+        /// Set once the offer popup has been answered, so the next tap buys at once.
+        /// </summary>
+        public bool IsPurchasingMonthlyAfterUpgradeOffer { get; set; }
 
         #endregion
 
@@ -38,8 +48,6 @@ namespace EltaTo.iOS.Models
             // The "cleanup" product is let through as though permitted, and only in test builds.
             bool isTestingCleanup = App.IS_TESTING && productID == "cleanup";
             string productName = StoreKitHelper.GetProductName(productID);
-
-            UpgradeViewController loadingOverlay = new UpgradeViewController("Loading, please wait...");
 
             string _subscriptionState = SettingsService.Current.Settings.SubscriptionState;
 
@@ -186,9 +194,49 @@ namespace EltaTo.iOS.Models
             }
         }
 
+        /// <summary>
+        /// Buys the product, with the screen's loading overlay up until the store answers.
+        /// </summary>
+        private async void PurchaseButton_Tapped(string productId)
+        {
+            _viewController.IsPurchasing = true;
+            _viewController.Loading(true);
+            await StoreKitHelper.Purchase(productId);
+            _viewController.Loading(false);
+        }
+
+        /// <summary>
+        /// The discount card that the offer popup lets the user add.
+        /// </summary>
+        private DiscountCardRow UpgradeViewController_GetDiscountCardRow()
+        {
+            return new DiscountCardRow { Title = "Discount Card" };
+        }
+
         #endregion
 
         #region Table View Source Overrides
+
+        public override nint RowsInSection(UITableView tableview, nint section)
+        {
+            return PurchaseManager.Current.AllProducts?.Count ?? 0;
+        }
+
+        /// <summary>
+        /// A product with its price, or with its state once the user has bought it.
+        /// </summary>
+        public override UITableViewCell GetCell(UITableView tableView, Foundation.NSIndexPath indexPath)
+        {
+            var product = PurchaseManager.Current.AllProducts[indexPath.Row];
+            var cell = tableView.DequeueReusableCell(UpgradeCell.CellId) as UpgradeCell ?? new UpgradeCell();
+            cell.UpdateProductData(product);
+            var purchase = PurchaseManager.Current.PurchasedProducts?.LastOrDefault(p => p.ProductId == product.ProductId);
+            if (purchase != null)
+                cell.UpdatePurchaseData(purchase);
+            cell.UpgradeCellCallBack -= UpgradeCell_ButtonCallBack;
+            cell.UpgradeCellCallBack += UpgradeCell_ButtonCallBack;
+            return cell;
+        }
 
         public override void RowSelected(UITableView tableView, Foundation.NSIndexPath indexPath)
         {

@@ -1,7 +1,9 @@
 using CoreGraphics;
 using EltaTo.Utilities;
 using Foundation;
+using MapKit;
 using UIKit;
+using EltaTo.Models;
 
 namespace EltaTo.iOS.Views
 {
@@ -91,6 +93,36 @@ namespace EltaTo.iOS.Views
 			// Layout resizes its own frame: 203 with card info, 33 without.
 			Frame = new CGRect(Frame.Location, new CGSize(Frame.Width, (r != null) ? 203 : 33));
         }
+
+		/// <summary>
+		/// The view of the position pin.
+		/// </summary>
+		public MKAnnotationView View { get; } = new MKAnnotationView();
+
+		/// <summary>
+		/// Shows the card for the pharmacy: its name as the heading, its address below the card's
+		/// numbers.
+		/// </summary>
+		public void PopulateDiscountCard(Location model)
+		{
+			var card = RxManager.Instance.GetCardInformation();
+			_heading.Text = model.Name;
+			_valueBin.Text = card?.Bin;
+			_valueRxPcn.Text = card?.RxPcn;
+			_valueRxGrp.Text = card?.RxGroup;
+			_valueId.Text = card?.Id;
+			_labelDisclaimer.Text = model.Pharmacy?.Address;
+			_labelDisclaimer.Alpha = 1;
+		}
+
+		/// <summary>
+		/// Back to the card with no pharmacy.
+		/// </summary>
+		public void Reset()
+		{
+			_heading.Text = "Discount Card";
+			_labelDisclaimer.Alpha = 0;
+		}
 
 		public void Destroy ()
 		{

@@ -1,7 +1,7 @@
 using System;
 using UIKit;
 using CoreGraphics;
-using EltaTo.Settings;
+using static EltaTo.Settings;
 using Foundation;
 
 namespace EltaTo.iOS.Views
@@ -12,6 +12,8 @@ namespace EltaTo.iOS.Views
         private UILabel _title;
        
         public static readonly NSString CellId = new NSString ("LinkCell");
+
+        private bool IsDisposed { get; set; }
 
         [Preserve(Conditional = true)]
 		public LinkCell (IntPtr ptr) : base (ptr)
@@ -75,6 +77,7 @@ namespace EltaTo.iOS.Views
             {
 	            _title.Dispose();
             }
+			IsDisposed = true;
 			
 			base.Dispose(disposing);
 		}

@@ -1,7 +1,7 @@
 using System;
 using UIKit;
 using CoreGraphics;
-using EltaTo.Settings;
+using static EltaTo.Settings;
 using Foundation;
 using EltaTo.Models;
 using EltaTo.Utilities;
@@ -135,6 +135,7 @@ namespace EltaTo.iOS.Views
             if (pharmacy == null)
                 return;
             Index = index;
+            _distanceDescription = string.Format("{0:0.0} mi", pharmacy.DistanceInMiles);
             _title.Text = pharmacy.Name;
             _address.Text = pharmacy.Address;
             _distance.Text = _distanceDescription;
@@ -198,8 +199,11 @@ namespace EltaTo.iOS.Views
             AccessibilityHint = "Double tap to show directions.";
 		}
 
+		bool IsDisposed { get; set; }
+
 		protected override void Dispose (bool disposing)
 		{
+			IsDisposed = true;
 			if (disposing)
 			{
 				_title.Dispose ();

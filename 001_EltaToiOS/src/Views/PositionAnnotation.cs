@@ -3,7 +3,7 @@ using MapKit;
 
 namespace EltaTo.iOS.Views
 {
-		public partial class PositionAnnotation : MKAnnotation
+		public partial class PositionAnnotation : MapAnnotation
 		{
 		    /// <summary>
 		    /// Left empty, so the coordinate is fixed once constructed.

@@ -14,6 +14,11 @@ namespace EltaTo.iOS.Views
 		UILabel _title;
 		UILabel _subTitle;
 
+		/// <summary>
+		/// Set once the cell is disposed, so that a late update leaves it alone.
+		/// </summary>
+		bool IsDisposed { get; set; }
+
 		[Preserve(Conditional = true)]
 		public SearchCell(IntPtr ptr) : base(ptr)
 		{
@@ -84,6 +89,7 @@ namespace EltaTo.iOS.Views
 				_title.Dispose();
 				_subTitle.Dispose();
 			}
+			IsDisposed = true;
 
 			base.Dispose(disposing);
 		}

@@ -1,7 +1,6 @@
 using System;
 using UIKit;
 using CoreGraphics;
-using EltaTo.Settings;
 using EltaTo.Utilities;
 using Foundation;
 using AppTrackingTransparency;
@@ -15,6 +14,8 @@ namespace EltaTo.iOS.Views
         private UILabel _description;
        
         public static readonly NSString CellId = new NSString ("SummaryHeaderCell");
+
+        private bool IsDisposed { get; set; }
 
         [Preserve(Conditional = true)]
 		public SummaryHeaderCell (IntPtr ptr) : base (ptr)
@@ -77,6 +78,7 @@ namespace EltaTo.iOS.Views
 		        _summary.Dispose();
 		        _description.Dispose();
 	        }
+			IsDisposed = true;
 			
 			base.Dispose (disposing);
 		}

@@ -1,7 +1,7 @@
 using System;
 using UIKit;
 using CoreGraphics;
-using EltaTo.Settings;
+using static EltaTo.Settings;
 using Foundation;
 
 namespace EltaTo.iOS.Views
@@ -16,6 +16,8 @@ namespace EltaTo.iOS.Views
 
         public delegate void SwitchCellCallbackDelegate (int position, bool isEnabled);
         public event SwitchCellCallbackDelegate SwitchCellCallBack;
+
+        public UISwitch SwitchItem => switchView;
 
         public SwitchCell () : base (UITableViewCellStyle.Default, CellId.ToString())
         {

@@ -1,9 +1,6 @@
 using System;
 using UIKit;
-using EltaTo.iOS.Controls;
-using EltaTo.Settings;
-
-using Constants.UI;
+using static EltaTo.Settings;
 
 namespace EltaTo.iOS.Views
 {
@@ -34,7 +31,12 @@ namespace EltaTo.iOS.Views
         #endregion
 
         public TextCell(IntPtr ptr) : base (ptr)
-		{}
+		{
+            _detail.TextAlignment = UITextAlignment.Right;
+            _detail.TextColor = UIColor.DarkGray;
+            SelectionStyle = UITableViewCellSelectionStyle.None;
+            ContentView.AddSubviews(_title, _detail);
+        }
 
         #region Overrides
 
@@ -67,8 +69,8 @@ namespace EltaTo.iOS.Views
         public void UpdateData(TextSetting setting)
         {
             this._title.Text = setting.Name;
-            // Value is turned into text with ToString, so a null Value throws here.
-            this._detail.Text = setting.Value.ToString();
+            // A row without a value, such as Clear history, shows no detail.
+            this._detail.Text = setting.Value;
         }
 
         #endregion

@@ -1,6 +1,6 @@
+using System.Linq;
 using Foundation;
 using UIKit;
-using EltaTo.Enums;
 using EltaTo.Helpers;
 
 namespace EltaTo.iOS.WebControllers
@@ -10,23 +10,33 @@ namespace EltaTo.iOS.WebControllers
     /// </summary>
     public class ActivityItemProvider : UIActivityItemProvider
     {
+        NSUrl url;
+        string title;
+        string pageDescription;
+
         public NSUrl Url
         {
-            set { }
+            set { url = value; }
         }
 
         public string Title
         {
-            set { }
+            set { title = value; }
         }
 
         public string PageDescription
         {
-            set { }
+            set { pageDescription = value; }
         }
+
+        /// <summary>
+        /// The title, the description and the link, one a line; empty parts are left out.
+        /// </summary>
+        public override NSObject Item => new NSString(string.Join("\n", new[] { title, pageDescription, url?.AbsoluteString }.Where(it => !string.IsNullOrEmpty(it))));
 
         protected override void Dispose(bool disposing)
         {
+            base.Dispose(disposing);
         }
     }
 }

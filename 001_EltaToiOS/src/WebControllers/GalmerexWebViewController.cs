@@ -6,12 +6,14 @@ using EltaTo.Managers;
 using EltaTo.Models;
 using EltaTo.Utilities;
 using EltaTo.WebViewExtensions;
+using EltaTo.iOS.Views;
 using Foundation;
 using MapKit;
 using Newtonsoft.Json;
 using UIKit;
 using WebKit;
 using Xamarin.Essentials;
+using NavDelegate = EltaTo.iOS.WebControllers.WebNavigationDelegate;
 
 namespace EltaTo.iOS.WebControllers
 {
@@ -20,7 +22,7 @@ namespace EltaTo.iOS.WebControllers
     /// the controller by class name.
     /// </summary>
     [Register("GalmerexWebViewController")]
-    public class GalmerexWebViewController : GalmerexViewController
+    public partial class GalmerexWebViewController : GalmerexViewController
     {
         /// <summary>
         /// Used only as a KVO context token. Its address marks progress observations as ours, and
@@ -46,6 +48,8 @@ namespace EltaTo.iOS.WebControllers
         private UIButton _webShareButton;
         private bool _hasLoaded;
         private NSLayoutConstraint[] _webViewConstraints;
+        private PrintView _printView;
+        private string _pageDescription;
         public override string ScreenName => nameof(GalmerexWebViewController);
 
         public GalmerexWebViewController() { }
@@ -288,6 +292,10 @@ namespace EltaTo.iOS.WebControllers
         public override void ViewWillAppear(bool animated)
         {
 	        SetUrl(Url);
+	        if (_webView?.Url == null)
+	        {
+		        LoadWebviewUrl();
+	        }
 
 	        base.ViewWillAppear(animated);
         }
@@ -295,6 +303,15 @@ namespace EltaTo.iOS.WebControllers
         public override void ViewWillDisappear(bool animated)
         {
 	        base.ViewWillDisappear(animated);
+	        NavigationController?.SetToolbarHidden(true, animated);
+        }
+
+        /// <summary>
+        /// Loads WebviewUrl into the web view; nothing happens when it is no web address.
+        /// </summary>
+        public void LoadWebviewUrl()
+        {
+            WebviewUrl?.RequestUrl()?.Let(it => _webView?.LoadRequest(new NSUrlRequest(it)));
         }
 
         /// <summary>
@@ -327,8 +344,44 @@ namespace EltaTo.iOS.WebControllers
 	        Microsoft.AppCenter.Crashes.Crashes.TrackError(new MemoryWarningException(), metadata);
         }
 
+        /// <summary>
+        /// Builds the web nav bar and the print view on the first call. In landscape the page gets
+        /// the screen: the tab, navigation and tool bars give way to the web nav bar; in portrait the
+        /// toolbar carries back, forward and share.
+        /// </summary>
         private void SetOrientation(bool isLandscape)
         {
+            if (_webNavBar == null)
+            {
+                _webBackButton = WebNavButton("Back", GoBack);
+                _webForwardButton = WebNavButton("Forward", GoForward);
+                _webShareButton = WebNavButton("Share", ShareHandler);
+                _webNavBar = new UIView { TranslatesAutoresizingMaskIntoConstraints = false };
+                _webNavBar.AddSubviews(_webBackButton, _webForwardButton, _webShareButton);
+                _webNavBarHeightConstraint = _webNavBar.HeightAnchor.ConstraintEqualTo(44);
+                NSLayoutConstraint.ActivateConstraints(new[] { _webNavBarHeightConstraint, _webNavBar.WhenToolbar().WhenBottom().EqualTo(ContainerView.SafeAreaLayoutGuide.BottomAnchor) });
+
+                _navBackButton = new UIBarButtonItem("Back", UIBarButtonItemStyle.Plain, GoBack);
+                _navForwardButton = new UIBarButtonItem("Forward", UIBarButtonItemStyle.Plain, GoForward);
+                _navShareButton = new UIBarButtonItem("Share", UIBarButtonItemStyle.Plain, ShareHandler);
+                SetToolbarItems(new[] { _navBackButton, _navForwardButton, _navShareButton }, false);
+
+                _printView = new PrintView();
+                _printView.PrintButton.TouchUpInside += (sender, e) => Print(null);
+                ContainerView.AddSubviews(_webNavBar, _printView);
+            }
+
+            _webNavBar.Hidden = !isLandscape;
+            NavigationController?.SetToolbarHidden(isLandscape, false);
+            ShowWebNavBar(isLandscape);
+        }
+
+        private static UIButton WebNavButton(string title, EventHandler handler)
+        {
+            var button = new UIButton(UIButtonType.System);
+            button.SetTitle(title, UIControlState.Normal);
+            button.TouchUpInside += handler;
+            return button;
         }
         
         /// <summary>
@@ -381,6 +434,19 @@ namespace EltaTo.iOS.WebControllers
             webRetryButton.Hidden = true;
             webLaunchButton.Hidden = true;
         }
+
+        /// <summary>
+        /// After each load the page state is refreshed; a failed load offers retry and launch of
+        /// its URL, which stays the failed URL until another load fails.
+        /// </summary>
+        public void NavigationCompleted(NSUrl url, bool isLoadError)
+        {
+            if (isLoadError)
+                FailedUrl = url;
+            webRetryButton.Hidden = !isLoadError;
+            webLaunchButton.Hidden = !isLoadError;
+            PageChanged(null);
+        }
         
         public void HideWebview(bool hide)
 		{
@@ -390,18 +456,36 @@ namespace EltaTo.iOS.WebControllers
 			});
 		}
 
+        /// <summary>
+        /// Copies the link (the page's share link, else its address); closing the alert opens the
+        /// share sheet with the link, title and description.
+        /// </summary>
         public void ShareHandler(object sender, EventArgs args)
 		{
+			var link = _webView?.NativeShareUrl ?? _webView?.Url?.AbsoluteString ?? Url;
+			UIPasteboard.General.String = link;
+			var item = new ActivityItemProvider { Url = new NSUrl(link), Title = Title, PageDescription = _pageDescription };
+			var shareSheet = new UIActivityViewController(new NSObject[] { item }, null) { ExcludedActivityTypes = ExcludedActivityTypes };
+
 			var customAlert = UIAlertController.Create("Link copied", "", UIAlertControllerStyle.Alert);
 
-			var primaryAction = UIAlertAction.Create("Close", UIAlertActionStyle.Cancel, null);
+			var primaryAction = UIAlertAction.Create("Close", UIAlertActionStyle.Cancel, _ => PresentViewController(shareSheet, true, null));
 
 			customAlert.AddAction(primaryAction);
 			PresentViewController(customAlert, true, null);
 		}
 
+        /// <summary>
+        /// Prints the page through WebPrintRenderer, with the screen's title in each header.
+        /// </summary>
         public void Print(string postPrintUrl)
         {
+            if (_webView == null)
+                return;
+
+            var printController = UIPrintInteractionController.SharedPrintController;
+            printController.PrintPageRenderer = new WebPrintRenderer(Title, _webView.ViewPrintFormatter);
+            printController.Present(true, null);
         }
 
         private NSString[] ExcludedActivityTypes => new[]
@@ -413,6 +497,7 @@ namespace EltaTo.iOS.WebControllers
 
         public void SetPageDescription(string description)
         {
+            _pageDescription = description;
             _webView?.Let(it =>
 	        {
 		        // JsonConvert.ToString emits a quoted, escaped JS string literal, so quotes or
@@ -429,8 +514,14 @@ namespace EltaTo.iOS.WebControllers
 	        });
         }
 
+        /// <summary>
+        /// Back, forward and share follow the history the web view reports.
+        /// </summary>
         public void PageChanged(string postPrintUrl)
         {
+            SetCanGoBack(_webView?.CanGoBack ?? false);
+            SetCanGoForward(_webView?.CanGoForward ?? false);
+            SetCanShare(_webView?.Url != null);
         }
 
         public void SendLog(string message) =>

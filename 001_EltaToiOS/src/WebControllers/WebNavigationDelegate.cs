@@ -11,6 +11,8 @@ using Xamarin.Essentials;
 
 namespace EltaTo.iOS.WebControllers
 {
+    using Constants = EltaTo.Models.Constants;
+
     /// <summary>
     /// Navigation delegate shared by the app's web screens; its behaviour branches on the type name
     /// of the owning view controller.
@@ -71,7 +73,7 @@ namespace EltaTo.iOS.WebControllers
 
             // Subscribes to a singleton, which keeps this delegate alive until Destroy
             // unsubscribes.
-            AdministratorManager.Current.AccessResolved += AuthenticationAccessResolved;
+            AuthenticationManager.Current.AccessResolved += AuthenticationAccessResolved;
         }
 
         void AuthenticationAccessResolved(object sender, AccessResolvedEventArgs e)
@@ -334,6 +336,17 @@ namespace EltaTo.iOS.WebControllers
             System.Diagnostics.Debug.WriteLine("Check 2");
         }
 
+        /// <summary>
+        /// Marks the load complete; a web screen refreshes its page state and, after a load error,
+        /// offers retry and launch.
+        /// </summary>
+        void CompleteNavigation(WKWebView webView)
+        {
+            isComplete = true;
+            (viewController as GalmerexWebViewController)?.NavigationCompleted(webView.Url, isLoadError);
+            isLoadError = false;
+        }
+
 
         /// <summary>
         /// Unsubscribes from AccessResolved so the singleton no longer holds this delegate; call it
@@ -344,7 +357,7 @@ namespace EltaTo.iOS.WebControllers
             isComplete = false;
             this.CancelTokenSource = null;
             this.CancelToken  = new CancellationToken();
-            AdministratorManager.Current.AccessResolved -= AuthenticationAccessResolved;
+            AuthenticationManager.Current.AccessResolved -= AuthenticationAccessResolved;
             System.Diagnostics.Debug.WriteLine("WebNavigationDelegate Destroy() call");
 
         }

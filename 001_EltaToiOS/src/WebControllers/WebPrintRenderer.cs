@@ -14,7 +14,7 @@ namespace EltaTo.iOS.WebControllers
         // Margins are in 1/72 inch
         const int HEADER_FOOTER_TEXT_HEIGHT = 10;
         /// <summary>
-        /// Declared with the header height but not read by the drawing code shown.
+        /// Pads the header above and below its text; not read by the drawing code.
         /// </summary>
         const int HEADER_FOOTER_MARGIN_PADDING = 5;
         static readonly UIFont TITLE_FONT = UIFont.BoldSystemFontOfSize(16);
@@ -46,6 +46,8 @@ namespace EltaTo.iOS.WebControllers
             // A null string gives a null title, which suppresses the header on every page.
             this.title = (NSString)title;
             this.printFormatter = printFormatter;
+            HeaderHeight = HEADER_FOOTER_TEXT_HEIGHT + 2 * HEADER_FOOTER_MARGIN_PADDING;
+            AddPrintFormatter(printFormatter, 0);
         }
 
 

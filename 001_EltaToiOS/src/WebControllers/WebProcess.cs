@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Foundation;
 using WebKit;
 
@@ -9,6 +10,7 @@ namespace EltaTo.iOS.WebControllers
     public class WebProcess : WKProcessPool
     {
         static WebProcess instance;
+        readonly Dictionary<NSString, NSObject> values = new Dictionary<NSString, NSObject>();
 
         WebProcess()
         {
@@ -32,6 +34,14 @@ namespace EltaTo.iOS.WebControllers
         public static void Clear()
         {
             instance = new WebProcess();
+        }
+
+        /// <summary>
+        /// Keeps a value of the pool under a key, e.g. the domains allowed to share it.
+        /// </summary>
+        public void SetObjectforKeyedSubscript(NSObject value, NSString key)
+        {
+            values[key] = value;
         }
     }
 }

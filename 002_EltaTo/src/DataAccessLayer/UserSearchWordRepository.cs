@@ -82,6 +82,15 @@ namespace EltaTo.DataAccessLayer
         }
 
         /// <summary>
+        /// Delete every saved search
+        /// </summary>
+        /// <returns>the number deleted</returns>
+        public async Task<int> DeleteAll()
+        {
+            return await Database.PolledDb.DeleteAllAsync<UserSearchWord>().ConfigureAwait(false);
+        }
+
+        /// <summary>
         /// Get search by id
         /// </summary>
         /// <param name="id"></param>

@@ -26,6 +26,12 @@ namespace EltaTo.Models
         [Indexed]
         public string Word { get; set; }
 
+        /// <summary>
+        /// The word, under the name the search list reads.
+        /// </summary>
+        [Ignore]
+        public string Title => Word;
+
         public string Url { get; set; }
 
         public int Count { get; set; }

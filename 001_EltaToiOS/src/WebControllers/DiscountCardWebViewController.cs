@@ -1,0 +1,9 @@
+namespace EltaTo.iOS.WebControllers
+{
+    /// <summary>
+    /// A web page shown over the discount card.
+    /// </summary>
+    public class DiscountCardWebViewController : GalmerexWebViewController
+    {
+    }
+}

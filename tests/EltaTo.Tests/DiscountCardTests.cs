@@ -1,0 +1,179 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using CoreLocation;
+using EltaTo.Interfaces;
+using EltaTo.iOS;
+using EltaTo.iOS.Services;
+using EltaTo.iOS.Views;
+using EltaTo.Managers;
+using EltaTo.Models;
+using UIKit;
+using Xunit;
+
+namespace EltaTo.Tests
+{
+	/// <summary>
+	/// The discount card tab with its pharmacy finder, driven through the screen console.
+	/// </summary>
+	public class DiscountCardTests : TestEnvironment
+	{
+		DiscountCardViewController _card;
+
+		public override async Task InitializeAsync()
+		{
+			await base.InitializeAsync();
+			Xamarin.Forms.Forms.Init();
+			Xamarin.Forms.DependencyService.Register<IAnalyticsService, AnalyticsService>();
+			await WebApi.Configuration.Current();
+			AnalyticsManager.UpdateAnalyticsData();
+			CLLocationManager.DeviceLocation = null;
+		}
+
+		public override async Task DisposeAsync()
+		{
+			CLLocationManager.DeviceLocation = null;
+			await base.DisposeAsync();
+		}
+
+		/// <summary>
+		/// Opens the discount card tab; a notice that the card is hidden is closed first.
+		/// </summary>
+		string Open()
+		{
+			_card = new DiscountCardViewController();
+			var tabs = new TabBarController { ViewControllers = new UIViewController[] { new UINavigationController(new UIViewController()), new UINavigationController(_card) } };
+			new UIWindow(UIScreen.MainScreen.Bounds) { RootViewController = tabs }.MakeKeyAndVisible();
+			var screen = Run("tab 2");
+			return screen.Contains("The discount card is hidden") ? Run("tap OK") : screen;
+		}
+
+		static string Run(string command)
+		{
+			Assert.Null(ScreenConsole.Execute(command));
+			return ScreenConsole.WaitForScreen();
+		}
+
+		static void Until(Func<bool> condition)
+		{
+			for (int i = 0; i < 50 && !condition(); i++)
+				Thread.Sleep(100);
+			Assert.True(condition());
+		}
+
+		static string Eventually(string text)
+		{
+			for (int i = 0; i < 50 && !ScreenConsole.Describe().Contains(text); i++)
+				Thread.Sleep(100);
+			var screen = ScreenConsole.Describe();
+			Assert.Contains(text, screen);
+			return screen;
+		}
+
+		[Fact]
+		public void LocateMeWithoutALocationListsAroundTheDefaultCentre()
+		{
+			Open();
+
+			Assert.Contains("Location unavailable", Run("tap Locate me"));
+			Run("tap OK");
+
+			var screen = Eventually("row 1. Wacker Drive Drugs");
+			Assert.DoesNotContain("Lincoln Park Pharmacy", screen);
+			Assert.Equal(41.8781, Settings.TryGet<Location>(Settings.SettingsKeys.LocationKey).Coordinates.Latitude);
+		}
+
+		[Fact]
+		public void LocateMeListsThePharmaciesNearTheDeviceWithTheirPins()
+		{
+			CLLocationManager.DeviceLocation = new CLLocation(39.7530, -105.0002);
+			Open();
+
+			Run("tap Locate me");
+
+			var screen = Eventually("row 1. Union Station Pharmacy");
+			Assert.Contains("0.0 mi", screen);
+			Assert.Contains("row 2. Capitol Hill Drugs", screen);
+			Assert.Contains("row 3. Highlands Pharmacy", screen);
+			Assert.IsType<PositionAnnotation>(_card.MapView.Annotations.Last());
+			Assert.Equal(4, _card.MapView.Annotations.Length);
+		}
+
+		[Fact]
+		public void APostcodeIsSearchedAndStoredAndAnUnknownOneFails()
+		{
+			CLLocationManager.DeviceLocation = new CLLocation(41.8781, -87.6298);
+			Open();
+
+			Run("type 78701");
+			Run("search");
+
+			Eventually("Congress Avenue Pharmacy");
+			var stored = Settings.TryGet<Location>(Settings.SettingsKeys.LocationKey);
+			Assert.Equal(30.27, stored.Coordinates.Latitude, 1);
+			Assert.False(stored.HasExpired(Settings.SettingsKeys.LocationKey));
+			stored.Created = DateTime.UtcNow.AddDays(-2);
+			Assert.True(stored.HasExpired(Settings.SettingsKeys.LocationKey));
+
+			Run("type 99999");
+			Run("search");
+
+			Assert.False(Settings.Exists(Settings.SettingsKeys.LocationKey));
+			Until(() => Microsoft.AppCenter.Analytics.Analytics.TrackedEvents.ToList().Any(e => e.Properties != null && e.Properties.TryGetValue("Label", out var label) && label == "FindFail"));
+		}
+
+		[Fact]
+		public void APharmacyIsShownOnTheCardAndCanBeCalledOrVisited()
+		{
+			Open();
+			Run("tap Locate me");
+			Run("tap OK");
+			Eventually("row 1. Wacker Drive Drugs");
+
+			Run("row 1");
+
+			Eventually("Wacker Drive Drugs 233 S Wacker Dr Suite 110 Chicago, IL 60606 0.3 mi");
+			Until(() => _card.MapView.CenterCoordinate.Latitude == 41.8789 && _card.MapView.CenterCoordinate.Longitude == -87.6359);
+			Assert.Contains(ScreenConsole.Describe().Split('\n'), line => line.Trim() == "Wacker Drive Drugs");
+
+			Assert.Contains("Call Wacker Drive Drugs?", Run("tap (312) 555-0102"));
+			Run("alert Call");
+			Run("tap Directions");
+			Assert.Equal(new[] { "tel:3125550102", "http://maps.apple.com/?daddr=41.8789,-87.6359" }, UIApplication.SharedApplication.OpenedUrls.TakeLast(2));
+		}
+
+		[Fact]
+		public void TheCardShowsAndHidesAsItsFlagsSay()
+		{
+			var screen = Open();
+			Assert.Contains("[Show Diabetes Card]", screen);
+			Assert.DoesNotContain("Rx PCN", screen);
+
+			screen = Run("tap Show Diabetes Card");
+			Assert.Contains("Rx PCN", screen);
+			Assert.False(Settings.TryGet<bool?>(Settings.SettingsKeys.IsDiscountCardHidden));
+			Assert.Contains("[Show Diabetes Card]", Run("tap Hide"));
+
+			Run("tap Expand_Map");
+			Assert.True(Settings.TryGet<bool?>(Settings.SettingsKeys.IsDiscountCardShownKey));
+			Assert.DoesNotContain("[Locate me]", ScreenConsole.Describe());
+			screen = Run("tap Hide");
+			Assert.Contains("[Locate me]", screen);
+			Assert.False(Settings.TryGet<bool?>(Settings.SettingsKeys.IsDiscountCardShownKey));
+		}
+
+		[Fact]
+		public void AnExpiredLocationIsDroppedAndAFarPlaceListsNone()
+		{
+			Settings.Set(Settings.SettingsKeys.LocationKey, new Location(new CLLocationCoordinate2D(30.2687, -97.7431)) { Created = DateTime.UtcNow.AddDays(-2) });
+			Assert.NotNull(new DiscountCardViewController().View);
+			Assert.False(Settings.Exists(Settings.SettingsKeys.LocationKey));
+
+			CLLocationManager.DeviceLocation = new CLLocation(45, -100);
+			Open();
+			Run("tap Locate me");
+			Eventually("row 1. No pharmacies within 5 km");
+		}
+	}
+}
