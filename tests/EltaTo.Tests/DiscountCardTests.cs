@@ -17,17 +17,13 @@ namespace EltaTo.Tests
 	/// <summary>
 	/// The discount card tab with its pharmacy finder, driven through the screen console.
 	/// </summary>
-	public class DiscountCardTests : TestEnvironment
+	public class DiscountCardTests : AppTestEnvironment
 	{
 		DiscountCardViewController _card;
 
 		public override async Task InitializeAsync()
 		{
 			await base.InitializeAsync();
-			Xamarin.Forms.Forms.Init();
-			Xamarin.Forms.DependencyService.Register<IAnalyticsService, AnalyticsService>();
-			await WebApi.Configuration.Current();
-			AnalyticsManager.UpdateAnalyticsData();
 			CLLocationManager.DeviceLocation = null;
 		}
 
@@ -49,18 +45,6 @@ namespace EltaTo.Tests
 			return screen.Contains("The discount card is hidden") ? Run("tap OK") : screen;
 		}
 
-		static string Run(string command)
-		{
-			Assert.Null(ScreenConsole.Execute(command));
-			return ScreenConsole.WaitForScreen();
-		}
-
-		static void Until(Func<bool> condition)
-		{
-			for (int i = 0; i < 50 && !condition(); i++)
-				Thread.Sleep(100);
-			Assert.True(condition());
-		}
 
 		static string Eventually(string text)
 		{
@@ -120,7 +104,7 @@ namespace EltaTo.Tests
 			Run("search");
 
 			Assert.False(Settings.Exists(Settings.SettingsKeys.LocationKey));
-			Until(() => Microsoft.AppCenter.Analytics.Analytics.TrackedEvents.ToList().Any(e => e.Properties != null && e.Properties.TryGetValue("Label", out var label) && label == "FindFail"));
+			Eventually(() => Microsoft.AppCenter.Analytics.Analytics.TrackedEvents.ToList().Any(e => e.Properties != null && e.Properties.TryGetValue("Label", out var label) && label == "FindFail"));
 		}
 
 		[Fact]
@@ -134,7 +118,7 @@ namespace EltaTo.Tests
 			Run("row 1");
 
 			Eventually("Wacker Drive Drugs 233 S Wacker Dr Suite 110 Chicago, IL 60606 0.3 mi");
-			Until(() => _card.MapView.CenterCoordinate.Latitude == 41.8789 && _card.MapView.CenterCoordinate.Longitude == -87.6359);
+			Eventually(() => _card.MapView.CenterCoordinate.Latitude == 41.8789 && _card.MapView.CenterCoordinate.Longitude == -87.6359);
 			Assert.Contains(ScreenConsole.Describe().Split('\n'), line => line.Trim() == "Wacker Drive Drugs");
 
 			Assert.Contains("Call Wacker Drive Drugs?", Run("tap (312) 555-0102"));

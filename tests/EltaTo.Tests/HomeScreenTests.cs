@@ -19,7 +19,7 @@ namespace EltaTo.Tests
 	/// <summary>
 	/// The home screen in its tabs, driven through the screen console as a user would.
 	/// </summary>
-	public class HomeScreenTests : TestEnvironment
+	public class HomeScreenTests : AppTestEnvironment
 	{
 		TabBarController _tabs;
 
@@ -30,10 +30,6 @@ namespace EltaTo.Tests
 		public override async Task InitializeAsync()
 		{
 			await base.InitializeAsync();
-			Xamarin.Forms.Forms.Init();
-			Xamarin.Forms.DependencyService.Register<IAnalyticsService, AnalyticsService>();
-			await WebApi.Configuration.Current();
-			AnalyticsManager.UpdateAnalyticsData();
 			RootViewController.HasCheckedForReview = false;
 		}
 
@@ -44,18 +40,6 @@ namespace EltaTo.Tests
 			return ScreenConsole.Describe();
 		}
 
-		static string Run(string command)
-		{
-			Assert.Null(ScreenConsole.Execute(command));
-			return ScreenConsole.WaitForScreen();
-		}
-
-		static void Eventually(Func<bool> condition)
-		{
-			for (int i = 0; i < 50 && !condition(); i++)
-				Thread.Sleep(100);
-			Assert.True(condition());
-		}
 
 		[Fact]
 		public void TilesOpenTheirTools()

@@ -22,20 +22,15 @@ namespace EltaTo.Tests
 	/// <summary>
 	/// The settings tab as the start shows it, played through the stand-in's screen commands.
 	/// </summary>
-	public class SettingsScreenTests : TestEnvironment
+	public class SettingsScreenTests : AppTestEnvironment
 	{
 		SettingsViewController _settings;
 
 		public override async Task InitializeAsync()
 		{
 			await base.InitializeAsync();
-			Xamarin.Forms.Forms.Init();
-			Xamarin.Forms.DependencyService.Register<INotificationService, NotificationService>();
-			Xamarin.Forms.DependencyService.Register<IAnalyticsService, AnalyticsService>();
 			foreach (var cookie in NSHttpCookieStorage.SharedStorage.Cookies)
 				NSHttpCookieStorage.SharedStorage.DeleteCookie(cookie);
-			await WebApi.Configuration.Current();
-			AnalyticsManager.UpdateAnalyticsData();
 			Show();
 		}
 

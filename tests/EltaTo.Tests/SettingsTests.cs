@@ -90,8 +90,7 @@ namespace EltaTo.Tests
 
 			Server.RegisterAdFree(global::Utilities.DcUuid.GetUuid(), DateTime.UtcNow.AddDays(30), Constants.PRODUCT_ID_IOS_AD_FREE_1YEAR);
 			Settings.Current.CheckAdFree();
-			await Task.Delay(500);
-			Assert.True(Settings.Current.IsAdFree);
+			Eventually(() => Settings.Current.IsAdFree);
 			Assert.Equal(Constants.PRODUCT_ID_IOS_AD_FREE_1YEAR, Settings.Current.AdFreeProductId);
 			Assert.Empty(content.Calls);
 		}
@@ -106,8 +105,7 @@ namespace EltaTo.Tests
 			Settings.Current.AdFreeExpiration = DateTime.Now.AddDays(-1);
 
 			Settings.Current.CheckAdFree();
-			await Task.Delay(500);
-			Assert.False(Settings.Current.IsAdFree);
+			Eventually(() => !Settings.Current.IsAdFree);
 			Assert.True(Settings.Current.HasAdFreeExpired);
 
 			Settings.Current.CheckAdFree();

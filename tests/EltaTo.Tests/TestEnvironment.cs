@@ -41,5 +41,41 @@ namespace EltaTo.Tests
 		{
 			await Server.DisposeAsync();
 		}
+
+		/// <summary>
+		/// Waits up to five seconds for the app's asynchronous work to meet the condition.
+		/// </summary>
+		protected static void Eventually(System.Func<bool> condition)
+		{
+			for (int i = 0; i < 50 && !condition(); i++)
+				System.Threading.Thread.Sleep(100);
+			Assert.True(condition());
+		}
+	}
+
+	/// <summary>
+	/// The test environment with the platform services registered as the start registers them,
+	/// the configuration fetched and the analytics user data set.
+	/// </summary>
+	public abstract class AppTestEnvironment : TestEnvironment
+	{
+		public override async Task InitializeAsync()
+		{
+			await base.InitializeAsync();
+			Xamarin.Forms.Forms.Init();
+			Xamarin.Forms.DependencyService.Register<EltaTo.Interfaces.INotificationService, EltaTo.iOS.Services.NotificationService>();
+			Xamarin.Forms.DependencyService.Register<EltaTo.Interfaces.IAnalyticsService, EltaTo.iOS.Services.AnalyticsService>();
+			await WebApi.Configuration.Current();
+			AnalyticsManager.UpdateAnalyticsData();
+		}
+
+		/// <summary>
+		/// Runs a screen command and gives the screen once it has settled.
+		/// </summary>
+		protected static string Run(string command)
+		{
+			Assert.Null(UIKit.ScreenConsole.Execute(command));
+			return UIKit.ScreenConsole.WaitForScreen();
+		}
 	}
 }

@@ -20,17 +20,13 @@ namespace EltaTo.Tests
 	/// The upgrade screen against the unpaid billing stand-in: products, a purchase that does not
 	/// complete, a restore that finds nothing, and a purchase that a test lets complete.
 	/// </summary>
-	public class UpgradeScreenTests : TestEnvironment
+	public class UpgradeScreenTests : AppTestEnvironment
 	{
 		public override async Task InitializeAsync()
 		{
 			await base.InitializeAsync();
 			ForgetPurchases();
-			Xamarin.Forms.Forms.Init();
-			Xamarin.Forms.DependencyService.Register<IAnalyticsService, AnalyticsService>();
 			NotificationFactory.Create = () => new NotificationService();
-			await WebApi.Configuration.Current();
-			AnalyticsManager.UpdateAnalyticsData();
 		}
 
 		public override async Task DisposeAsync()
@@ -122,8 +118,10 @@ namespace EltaTo.Tests
 
 			var screen = WaitFor("ALERT");
 			Assert.Contains("ALERT: Remove Ads - Thank you! Ads are removed until", screen);
+			Eventually(() => TransactionReceiptRepository.Current.CountByUser(Settings.Current.UserGuid).GetAwaiter().GetResult() == 1);
 			var receipt = (await TransactionReceiptRepository.Current.GetByUser(Settings.Current.UserGuid)).Single();
 			Assert.Equal("subscription_one_year", receipt.ProductId);
+			Eventually(() => TransactionManager.Current.Receipts?.Count == 1);
 			Assert.Equal(receipt.TransactionId, TransactionManager.Current.Receipts.Single().TransactionId);
 			for (int i = 0; i < 50 && !receipt.IsValidated; i++)
 			{

@@ -18,7 +18,7 @@ namespace EltaTo.Tests
 	/// The web screen pushed over the tiles, its navigation rules, script messages, share, print,
 	/// memory warnings and failed loads.
 	/// </summary>
-	public class WebScreenTests : TestEnvironment
+	public class WebScreenTests : AppTestEnvironment
 	{
 		TabBarController _tabs;
 		UINavigationController _home;
@@ -26,10 +26,6 @@ namespace EltaTo.Tests
 		public override async Task InitializeAsync()
 		{
 			await base.InitializeAsync();
-			Xamarin.Forms.Forms.Init();
-			Xamarin.Forms.DependencyService.Register<IAnalyticsService, AnalyticsService>();
-			await WebApi.Configuration.Current();
-			AnalyticsManager.UpdateAnalyticsData();
 			Nav.Temp = null;
 			Nav.InBrowser = false;
 		}
