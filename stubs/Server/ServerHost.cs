@@ -82,13 +82,14 @@ namespace EltaTo.Server
 		/// <summary>The configuration template with every {base} replaced by this server's address.</summary>
 		JsonNode Config() => JsonNode.Parse(File.ReadAllText(Path.Combine(DataFiles, "config.json")).Replace("{base}", BaseUrl));
 
-		/// <summary>Drugs whose name holds the term (prefix matches first), then those whose description holds it; keys follow api.search.apiMapping.</summary>
+		/// <summary>Drugs whose name holds the term (prefix matches first), then those whose description holds it, then the term itself as a link to the whole site's results; keys follow api.search.apiMapping.</summary>
 		IResult Search(HttpRequest request)
 		{
 			var search = Config()["api"]["search"];
 			var mapping = search["apiMapping"];
 			var section = mapping["section"];
-			var term = request.Query[(string)search["parameter"]].ToString().Trim();
+			// A web search may name its site ("term site: host"); every result is from this site.
+			var term = Regex.Replace(request.Query[(string)search["parameter"]].ToString(), @"\bsite:\s*\S+", string.Empty).Trim();
 			var names = new JsonArray();
 			var related = new JsonArray();
 			if (term.Length > 0)
@@ -107,7 +108,7 @@ namespace EltaTo.Server
 			if (count > 0)
 			{
 				var web = Config()["api"]["searchWeb"];
-				var more = Item(mapping["item"], "All results for \"" + term + "\"", "Search the whole site", (string)web["url"] + "?" + (string)web["parameter"] + "=" + Uri.EscapeDataString(term), null);
+				var more = Item(mapping["item"], term, "Search the whole site", (string)web["url"] + "?" + (string)web["parameter"] + "=" + Uri.EscapeDataString(term), null);
 				more[(string)mapping["item"]["auxiliaryLink"]] = true;
 				foreach (var (heading, items) in new[] { ("Drugs", names), ("Related", related), ("More", new JsonArray(more)) })
 					if (items.Count > 0)

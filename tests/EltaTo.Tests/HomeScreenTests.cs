@@ -90,10 +90,23 @@ namespace EltaTo.Tests
 			Run("back");
 			Run("tap Home");
 			var screen = Run("type ibu");
-			Eventually(() => ScreenConsole.Describe().Contains("All results"));
+			Eventually(() => ScreenConsole.Describe().Contains("Search the whole site"));
 			screen = ScreenConsole.Describe();
 			Assert.Contains("row 1. Ibuprofen Saved search", screen);
 			Assert.Single(screen.Split('\n'), line => line.Contains("Ibuprofen"));
+		}
+
+		[Fact]
+		public void AuxiliaryRowSearchesTheWholeSite()
+		{
+			Launch();
+			Run("type metf");
+			Eventually(() => ScreenConsole.Describe().Contains("row 2. metf Search the whole site"));
+
+			Run("row 2");
+
+			Eventually(() => ScreenConsole.Describe().Contains("row 1. Metformin"));
+			Assert.IsType<RootViewController>(ScreenConsole.TopController());
 		}
 
 		[Fact]
