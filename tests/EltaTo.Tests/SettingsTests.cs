@@ -96,6 +96,21 @@ namespace EltaTo.Tests
 		}
 
 		[Fact]
+		public async Task AdFreeCheckRetriesWhileTheServerDoesNotAnswer()
+		{
+			await WebApi.Configuration.Current();
+			var url = Server.BaseUrl;
+			await Server.DisposeAsync();
+
+			Settings.Current.CheckAdFree();
+			await Task.Delay(1000);
+			Server = await EltaTo.Server.ServerHost.StartAsync(System.IO.Path.Combine(DataFolder, "server"), url);
+			Server.RegisterAdFree(global::Utilities.DcUuid.GetUuid(), DateTime.UtcNow.AddDays(30), Constants.PRODUCT_ID_IOS_AD_FREE_1YEAR);
+
+			Eventually(() => Settings.Current.IsAdFree);
+		}
+
+		[Fact]
 		public async Task ExpiredSubscriptionIsToldOnce()
 		{
 			await WebApi.Configuration.Current();
