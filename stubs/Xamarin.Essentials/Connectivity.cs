@@ -1,5 +1,5 @@
 // Replacement of Xamarin.Essentials.Connectivity and MainThread for running EltaTo off-device: the
-// machine counts as online; a host may report a change through SetNetworkAccess.
+// machine counts as online.
 using System;
 
 namespace Xamarin.Essentials
@@ -15,15 +15,9 @@ namespace Xamarin.Essentials
 
 	public static class Connectivity
 	{
-		public static NetworkAccess NetworkAccess { get; private set; } = NetworkAccess.Internet;
+		public static NetworkAccess NetworkAccess { get; } = NetworkAccess.Internet;
 
 		public static event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
-
-		public static void SetNetworkAccess(NetworkAccess access)
-		{
-			NetworkAccess = access;
-			ConnectivityChanged?.Invoke(null, new ConnectivityChangedEventArgs(access));
-		}
 	}
 
 	public static class MainThread
