@@ -6,6 +6,8 @@ using EltaTo.Analytics;
 using EltaTo.DataLayer;
 using EltaTo.Interfaces;
 using EltaTo.Managers;
+using EltaTo.Models;
+using EltaTo.iOS.LockControllers;
 using EltaTo.iOS.Managers;
 using EltaTo.iOS.Services;
 
@@ -56,6 +58,23 @@ namespace EltaTo.iOS
 
             Window = new UIWindow(UIScreen.MainScreen.Bounds) { RootViewController = adminTabs };
             Window.MakeKeyAndVisible();
+
+            // The user's kept receipts, for the upload and the ad-free check that the home screen runs once they are restored.
+            TransactionManager.Current.OperatingSystem = TransactionReceipt.OSType.iOS;
+            TransactionManager.Current.Restore(Settings.Current.UserGuid).GetAwaiter().GetResult();
+
+            // A PIN-protected app opens behind its PIN screen, which only the stored PIN (or biometrics) leaves.
+            if (Settings.Current.IsPinProtected)
+            {
+                var options = new LockViewOptions
+                {
+                    VerificationPin = Settings.Current.PinValue,
+                    CanCancel = false,
+                    DeferBiometricsID = false,
+                    CallbackHandler = (isValid, pin) => { if (isValid && (pin == "" || pin == Settings.Current.PinValue)) adminTabs.DismissViewController(true, null); }
+                };
+                adminTabs.PresentViewController(new LockSetViewController(options), false, null);
+            }
             return true;
         }
     }

@@ -478,6 +478,7 @@ namespace EltaTo.iOS
         /// </summary>
         Task SyncMembership()
         {
+            PurchaseManager.Current.SyncReceiptsWithServer();
             ReloadData();
             PromptMembershipStatus();
             return Task.CompletedTask;

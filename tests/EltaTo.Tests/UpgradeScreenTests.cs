@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -144,7 +145,7 @@ namespace EltaTo.Tests
 		}
 
 		[Fact]
-		public async Task RestoreKeepsAPurchaseMadeElsewhereOnce()
+		public async Task RestoreKeepsAPurchaseMadeElsewhereOnceAndSendsIt()
 		{
 			OpenUpgradeScreen();
 			CrossInAppBilling.CompletePurchases(true);
@@ -160,6 +161,8 @@ namespace EltaTo.Tests
 			Assert.Single(await TransactionReceiptRepository.Current.GetByUser(Settings.Current.UserGuid));
 			Assert.True(Settings.Current.IsAdFree);
 			Assert.Equal(DateTime.Now.AddYears(5).Date, Settings.Current.AdFreeExpiration.Date);
+			var saved = Path.Combine(DataFolder, "server", "transactions.json");
+			Eventually(() => File.Exists(saved) && File.ReadAllText(saved).Contains("subscription_five_years_2021"));
 		}
 
 		[Fact]

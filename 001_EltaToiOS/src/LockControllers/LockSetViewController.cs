@@ -271,8 +271,9 @@ namespace EltaTo.iOS.LockControllers
         private void ShowAlert(string title, string message, Action<UIAlertAction> cancelCallback)
         {
             var alertController = UIAlertController.Create(title, message, UIAlertControllerStyle.Alert);
-            // With no callback supplied, OK dismisses this whole screen, not just the alert.
-            var cancelHandler = cancelCallback ?? new Action<UIAlertAction>((a) => DismissViewController(true, null));
+            // With no callback supplied, OK dismisses this whole screen, not just the alert, unless
+            // the screen may not be cancelled (the PIN check at launch).
+            var cancelHandler = cancelCallback ?? new Action<UIAlertAction>((a) => { if (_options.CanCancel) DismissViewController(true, null); });
             alertController.AddAction(UIAlertAction.Create("OK", UIAlertActionStyle.Default, cancelHandler));
             PresentViewController(alertController, true, null);
             // A fresh LAContext is made after an alert during biometric use, so the next attempt
