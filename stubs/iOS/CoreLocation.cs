@@ -1,4 +1,5 @@
-// Plain stand-in of Apple's CoreLocation for running EltaTo off-device: the device's location is unknown unless a test sets it.
+// Plain stand-in of Apple's CoreLocation for running EltaTo off-device: the device's location is unknown unless a test or the
+// screen console's location command sets it.
 using System;
 using Foundation;
 

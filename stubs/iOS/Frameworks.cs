@@ -1,5 +1,5 @@
 // Plain stand-in of Apple's small frameworks (LocalAuthentication, MessageUI, SafariServices, AppTrackingTransparency,
-// AddressBookUI, CoreFoundation, ObjCRuntime) for running EltaTo off-device: a device with no biometrics, no mail account
+// AddressBookUI, CoreFoundation, ObjCRuntime) for running EltaTo off-device: a device with no biometrics, a mail account
 // and no one to answer the tracking prompt.
 using System;
 using Foundation;
@@ -33,7 +33,6 @@ namespace LocalAuthentication
 
 namespace MessageUI
 {
-	/// <summary>No mail account is set up on the device.</summary>
 	public enum MFMailComposeResult { Cancelled, Saved, Sent, Failed }
 
 	public class MFComposeResultEventArgs : EventArgs
@@ -44,9 +43,11 @@ namespace MessageUI
 		public NSError Error { get; }
 	}
 
+	/// <summary>The composer shows its recipients, subject and body; Send and Cancel end it through Finished, as on iOS.</summary>
 	public class MFMailComposeViewController : UINavigationController
 	{
-		public static bool CanSendMail => false;
+		/// <summary>The device has a mail account unless a test says otherwise.</summary>
+		public static bool CanSendMail { get; set; } = true;
 
 		public string[] ToRecipients { get; private set; }
 		public string Subject { get; private set; }
@@ -54,8 +55,23 @@ namespace MessageUI
 		public event EventHandler<MFComposeResultEventArgs> Finished;
 
 		public void SetToRecipients(string[] recipients) => ToRecipients = recipients;
-		public void SetSubject(string subject) => Subject = subject;
+		public void SetSubject(string subject) => Title = Subject = subject;
 		public void SetMessageBody(string body, bool isHtml) => MessageBody = body;
+
+		public override void LoadView()
+		{
+			base.LoadView();
+			View.AddSubviews(new UILabel { Text = "To: " + string.Join(", ", ToRecipients ?? new string[0]) }, new UILabel { Text = "Subject: " + Subject },
+				new UILabel { Text = MessageBody }, Button("Send", MFMailComposeResult.Sent), Button("Cancel", MFMailComposeResult.Cancelled));
+		}
+
+		UIButton Button(string title, MFMailComposeResult result)
+		{
+			var button = new UIButton(UIButtonType.System);
+			button.SetTitle(title, UIControlState.Normal);
+			button.TouchUpInside += (sender, e) => Finished?.Invoke(this, new MFComposeResultEventArgs(this, result, null));
+			return button;
+		}
 	}
 }
 

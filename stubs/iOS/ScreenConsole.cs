@@ -1,10 +1,12 @@
 // Text front of the plain iOS stand-in: prints the visible screen and plays the user's taps and typing from commands.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using CoreLocation;
 using Foundation;
 using MapKit;
 using WebKit;
@@ -13,13 +15,16 @@ namespace UIKit
 {
 	/// <summary>
 	/// The visible screen is window root → selected tab → top of the navigation stack → topmost presented controller.
-	/// Commands: show, tab N, tap TEXT (a row with a switch turns its switch), type TEXT, search, row N, alert TEXT, back, quit.
+	/// Commands: show, tab N, tap TEXT (a row with a switch turns its switch), type TEXT, search, row N, alert TEXT, back,
+	/// link URL, location LAT LON, location off, quit. After each command the addresses the app opened are listed.
 	/// </summary>
 	public static class ScreenConsole
 	{
 		public static void Run(TextReader input, TextWriter output)
 		{
 			output.WriteLine(WaitForScreen());
+			var opened = UIApplication.SharedApplication.OpenedUrls;
+			var seen = opened.Count;
 			string line;
 			while ((line = input.ReadLine()) != null)
 			{
@@ -28,7 +33,14 @@ namespace UIKit
 				var message = Execute(line);
 				if (message != null)
 					output.WriteLine(message);
-				output.WriteLine(WaitForScreen());
+				var screen = WaitForScreen();
+				lock (opened)
+				{
+					foreach (var url in opened.Skip(seen))
+						output.WriteLine("opened: " + url);
+					seen = opened.Count;
+				}
+				output.WriteLine(screen);
 			}
 		}
 
@@ -100,11 +112,11 @@ namespace UIKit
 			var nav = top.NavigationController;
 			var items = new List<UIBarButtonItem> { top.NavigationItem.LeftBarButtonItem, top.NavigationItem.RightBarButtonItem };
 			items.AddRange((top.NavigationItem.LeftBarButtonItems ?? new UIBarButtonItem[0]).Concat(top.NavigationItem.RightBarButtonItems ?? new UIBarButtonItem[0]));
-			var bar = string.Join(" ", items.Where(i => i != null).Distinct().Select(i => $"[{ItemTitle(i)}]"));
+			var bar = string.Join(" ", items.Where(i => i != null).Distinct().Select(ItemText));
 			sb.AppendLine($"== {TitleOf(top)} ==" + (nav != null && nav.ViewControllers.Length > 1 ? "  < back" : "") + (bar.Length > 0 ? "  " + bar : ""));
 			Describe(top.View, sb, "");
 			if (nav != null && !nav.ToolbarHidden && top.ToolbarItems != null)
-				sb.AppendLine("toolbar: " + string.Join(" ", top.ToolbarItems.Select(i => $"[{ItemTitle(i)}]")));
+				sb.AppendLine("toolbar: " + string.Join(" ", top.ToolbarItems.Select(ItemText)));
 			return sb.ToString().TrimEnd();
 		}
 
@@ -113,6 +125,8 @@ namespace UIKit
 			var shown = vc is UINavigationController n ? n.TopViewController ?? vc : vc;
 			return vc.TabBarItem?.Title ?? vc.Title ?? shown.Title ?? shown.NavigationItem.Title ?? shown.GetType().Name;
 		}
+
+		static string ItemText(UIBarButtonItem i) => $"[{ItemTitle(i)}]" + (i.Enabled ? "" : " (disabled)");
 
 		static string ItemTitle(UIBarButtonItem i) => i.Title ?? i.AccessibilityLabel ?? (i.CustomView as UIButton)?.CurrentTitle ?? i.CustomView?.AccessibilityLabel ?? i.SystemItem?.ToString() ?? "item";
 
@@ -228,7 +242,9 @@ namespace UIKit
 					case "row": return Row(arg);
 					case "alert": return (TopController() as UIAlertController)?.RunAction(arg) == true ? null : $"no alert action '{arg}'";
 					case "back": return Back();
-					default: return $"unknown command '{verb}' (show, tab N, tap TEXT, type TEXT, search, row N, alert TEXT, back, quit)";
+					case "link": return Link(arg);
+					case "location": return Location(arg);
+					default: return $"unknown command '{verb}' (show, tab N, tap TEXT, type TEXT, search, row N, alert TEXT, back, link URL, location LAT LON, location off, quit)";
 				}
 			}
 			catch (Exception e)
@@ -366,6 +382,29 @@ namespace UIKit
 				}
 			}
 			return $"no row {n}";
+		}
+
+		/// <summary>The visible web view follows a link to the address as a tap in its page does.</summary>
+		static string Link(string url)
+		{
+			var web = Visible(TopController()?.View).OfType<WKWebView>().FirstOrDefault();
+			if (web == null)
+				return "no web page to follow a link in";
+			web.ClickLink(new NSUrl(url));
+			return null;
+		}
+
+		/// <summary>Gives the device a location fix (location use then counts as allowed while in use), or takes it away.</summary>
+		static string Location(string arg)
+		{
+			var parts = arg.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (arg == "off")
+				CLLocationManager.DeviceLocation = null;
+			else if (parts.Length == 2 && double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var latitude) && double.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var longitude))
+				CLLocationManager.DeviceLocation = new CLLocation(latitude, longitude);
+			else
+				return "location LAT LON, or location off";
+			return null;
 		}
 
 		static string Back()

@@ -466,13 +466,21 @@ namespace UIKit
 	{
 	}
 
-	/// <summary>The share sheet: keeps its items; nothing is shared.</summary>
+	/// <summary>The share sheet: lists what its items share, a line each; nothing is shared.</summary>
 	public class UIActivityViewController : UIViewController
 	{
 		public UIActivityViewController(NSObject[] activityItems, UIActivity[] applicationActivities) { ActivityItems = activityItems; }
 
 		public NSObject[] ActivityItems { get; }
 		public NSString[] ExcludedActivityTypes { get; set; }
+
+		public override void LoadView()
+		{
+			base.LoadView();
+			foreach (var item in ActivityItems)
+				foreach (var line in (((item as UIActivityItemProvider)?.Item ?? item)?.ToString() ?? "").Split('\n'))
+					View.AddSubview(new UILabel { Text = line });
+		}
 	}
 
 	public class UIPasteboard : NSObject
@@ -499,13 +507,14 @@ namespace UIKit
 		/// <summary>Nothing is laid out: each formatter fills one page.</summary>
 		public virtual nint NumberOfPages => _formatters.Count;
 		public void AddPrintFormatter(UIPrintFormatter formatter, nint startingAtPageAtIndex) => _formatters.Add(formatter);
+		internal IEnumerable<UIPrintFormatter> Formatters => _formatters;
 		public virtual void DrawHeaderForPage(nint index, CGRect headerRect) { }
 	}
 
 	public delegate void UIPrintInteractionCompletionHandler(UIPrintInteractionController printInteractionController, bool completed, NSError error);
 
 	/// <summary>Prints on no printer: presenting runs the renderer over its pages (headers drawn only when HeaderHeight is set, as
-	/// UIKit does) and keeps the text each page drew.</summary>
+	/// UIKit does), keeps the text each page drew and shows a print panel with that text and the page's address.</summary>
 	public class UIPrintInteractionController : NSObject
 	{
 		public static UIPrintInteractionController SharedPrintController { get; } = new UIPrintInteractionController();
@@ -527,6 +536,10 @@ namespace UIKit
 				PrintedPages.Add(UIStringDrawing.Page.ToString());
 			}
 			UIStringDrawing.Page = null;
+			var address = string.Join(" ", renderer?.Formatters.OfType<UIViewPrintFormatter>().Select(f => (f.View as WebKit.WKWebView)?.Url?.AbsoluteString) ?? new string[0]);
+			var panel = new UIViewController { Title = "Print" };
+			panel.View.AddSubview(new UILabel { Text = "print: " + string.Join(" ", PrintedPages.Append(address).Select(p => p.Trim()).Where(p => p.Length > 0)) });
+			ScreenConsole.TopController()?.PresentViewController(panel, animated, null);
 			completion?.Invoke(this, PrintedPages.Count > 0, null);
 			return true;
 		}

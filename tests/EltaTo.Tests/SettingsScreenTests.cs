@@ -145,8 +145,22 @@ namespace EltaTo.Tests
 		[Fact]
 		public void FeedbackGoesThroughTheFeedbackManager()
 		{
-			Assert.Contains("ALERT: Report a Problem - Please set up a Mail account", Run("tap Report a problem"));
-			Assert.Contains("ALERT: Make a Suggestion", Run("alert Ok", "tap Make a suggestion"));
+			var mail = Run("tap Report a problem");
+			Assert.Contains("== Report a Problem ==", mail);
+			Assert.Contains("To: " + ConfigurationManager.Current.Config.Contact.Email, mail);
+			Assert.Contains("Version " + Settings.Current.VersionSetting.Value, mail);
+			Run("tap Send");
+			Assert.IsType<SettingsViewController>(ScreenConsole.TopController());
+
+			MessageUI.MFMailComposeViewController.CanSendMail = false;
+			try
+			{
+				Assert.Contains("ALERT: Make a Suggestion - Please set up a Mail account", Run("tap Make a suggestion"));
+			}
+			finally
+			{
+				MessageUI.MFMailComposeViewController.CanSendMail = true;
+			}
 
 			Run("alert Ok", "tap Rate this app");
 			Assert.Contains(UIApplication.SharedApplication.OpenedUrls, url => url.EndsWith("?action=write-review"));

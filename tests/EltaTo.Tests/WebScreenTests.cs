@@ -51,7 +51,7 @@ namespace EltaTo.Tests
 
 			Assert.Equal(new[] { Url("/drugs/metformin.html") }, web.LoadedUrls);
 			Assert.Contains("DDConfig.isIOS = true", web.Configuration.UserContentController.UserScripts.Single().Source.ToString());
-			Assert.Contains("[Back] [Forward] [Share]", ScreenConsole.Describe());
+			Assert.Contains("[Back] (disabled) [Forward] (disabled) [Share]", ScreenConsole.Describe());
 			Assert.Equal("nothing to tap named 'Back'", ScreenConsole.Execute("tap Back"));
 
 			web.ClickLink(new NSUrl(Url("/drugs/ibuprofen.html")));
