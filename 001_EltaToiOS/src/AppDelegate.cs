@@ -73,7 +73,7 @@ namespace EltaTo.iOS
                     DeferBiometricsID = false,
                     CallbackHandler = (isValid, pin) => { if (isValid && (pin == "" || pin == Settings.Current.PinValue)) adminTabs.DismissViewController(true, null); }
                 };
-                adminTabs.PresentViewController(new LockSetViewController(options), false, null);
+                adminTabs.PresentViewController(new LockSetViewController(options) { ModalInPresentation = true }, false, null);
             }
             return true;
         }

@@ -410,7 +410,7 @@ namespace UIKit
 		static string Back()
 		{
 			var top = TopController();
-			if (top?.PresentingViewController != null)
+			if (top?.PresentingViewController != null && !top.ModalInPresentation)
 			{
 				top.DismissViewController(true, null);
 				return null;

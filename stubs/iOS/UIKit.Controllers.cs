@@ -48,6 +48,7 @@ namespace UIKit
 		public UIBarButtonItem[] ToolbarItems { get; set; }
 		public virtual UIModalPresentationStyle ModalPresentationStyle { get; set; } = UIModalPresentationStyle.Automatic;
 		public UIModalTransitionStyle ModalTransitionStyle { get; set; }
+		public bool ModalInPresentation { get; set; }
 		public UIViewController ParentViewController { get; internal set; }
 		public UIViewController PresentedViewController { get; private set; }
 		public UIViewController PresentingViewController { get; private set; }

@@ -60,6 +60,8 @@ namespace EltaTo.Tests
 			var screen = Run("alert OK");
 			Assert.Contains("[Back]", screen);
 			Assert.DoesNotContain("[Cancel]", screen);
+			Assert.Equal("nothing to go back from", ScreenConsole.Execute("back"));
+			Assert.IsType<LockSetViewController>(ScreenConsole.TopController());
 			Assert.Contains("Wrong PIN", Run("type 9999", "tap Enter"));
 			Run("alert OK", "tap Back", "tap Help", "type 5555", "tap Set PIN", "type 5555", "tap Set PIN");
 			Assert.IsType<LockSetViewController>(ScreenConsole.TopController());
