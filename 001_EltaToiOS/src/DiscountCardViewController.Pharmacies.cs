@@ -72,7 +72,7 @@ namespace EltaTo.iOS
             _mapView.AddGestureRecognizer(_mapTapRecogniser);
 
             _discountCard.ExpandButton.TouchUpInside += HideButton_TouchUpInside;
-            View.AddSubviews(overlay, _discountCard.ExpandButton, _discountCard);
+            View.AddSubviews(overlay, _discountCard, _discountCard.ExpandButton);
 
             _searchBar.ShouldReturn = field =>
             {

@@ -176,6 +176,7 @@ namespace EltaTo.iOS
             SearchResultView.Layer.CornerRadius = 5;
             SearchResultView.Layer.BorderWidth = 1;
             SearchResultView.Layer.BorderColor = AppColours.LightGrayColor.CGColor;
+            View.AddSubview(SearchResultView);
             SearchResultView.AutoPinEdgeToSuperviewEdge(ALEdge.Left, 0);
             SearchResultView.AutoPinEdgeToSuperviewEdge(ALEdge.Right, 0);
 
@@ -234,11 +235,6 @@ namespace EltaTo.iOS
             _searchBar.BackgroundColor = UIColor.White;
             _searchBar.EditingChanged += SearchBar_EditingChanged;
             _searchBar.InputAccessoryView = _numberToolBar;
-            // The field is pinned 150 points from the top, and the negative insets push its left
-            // and right edges outside the safe area.
-            _searchBar.AutoPinEdgeToSuperviewSafeArea(ALEdge.Left, -150);
-            _searchBar.AutoPinEdgeToSuperviewSafeArea(ALEdge.Right, -150);
-            _searchBar.AutoPinEdgeToSuperviewSafeArea(ALEdge.Top, 150);
 
             _searchOverlayButton = new UIButton(UIButtonType.Custom)
             {
@@ -250,6 +246,11 @@ namespace EltaTo.iOS
             _searchOverlayButton.TouchUpInside += SearchOverlayButton_TouchUpInside;
 
             View.AddSubviews(_searchBar, _searchOverlayButton);
+            // The field is pinned 150 points from the top, its edges 5 points inside the safe
+            // area, in line with the result list below it.
+            _searchBar.AutoPinEdgeToSuperviewSafeArea(ALEdge.Left, 5);
+            _searchBar.AutoPinEdgeToSuperviewSafeArea(ALEdge.Right, 5);
+            _searchBar.AutoPinEdgeToSuperviewSafeArea(ALEdge.Top, 150);
 
             _findPharmacyDescText = new UILabel
             {
@@ -606,11 +607,10 @@ namespace EltaTo.iOS
             // set to null.
             if (_searchBar.Text.Length > 0)
             {
-                // Opaque is set inside the animation blocks and does not change how the view
-                // looks, so these blocks do not produce a visible fade.
+                // The overlay fades in while there is text and out when the field is cleared.
                 UIView.Animate(.3, () =>
                 {
-                    _searchOverlayButton.Opaque = true;
+                    _searchOverlayButton.Alpha = 1;
                 });
             }
             else
@@ -629,7 +629,7 @@ namespace EltaTo.iOS
 
                 UIView.Animate(.3, () =>
                 {
-                    _searchOverlayButton.Opaque = false;
+                    _searchOverlayButton.Alpha = 0;
                 });
             }
         }
@@ -700,14 +700,16 @@ namespace EltaTo.iOS
         #region Custom Properties
 
         /// <summary>
-        /// Setter only: true shows the spinner and false hides it, and it never stops or starts the
-        /// spinner's animation.
+        /// Setter only: true shows and starts the spinner, false stops and hides it.
         /// </summary>
         private bool SearchingLocation
         {
             set
             {
-                _spinner.Hidden = !value;
+                if (value)
+                    _spinner.StartAnimating();
+                else
+                    _spinner.StopAnimating();
             }
         }
 
@@ -974,14 +976,14 @@ namespace EltaTo.iOS
         /// <param name="disposing">If set to <c>true</c> disposing.</param>
         protected override void Dispose(bool disposing)
         {
-            // Fields are released after base.Dispose; _mapView and _searchBar are disposed without
-            // null checks, so this runs safely only once, after load.
+            // Fields are released after base.Dispose; _mapView and _searchBar are null until the
+            // view has loaded.
             base.Dispose(disposing);
             // Release any cached data, images, etc. that aren't in use.
             _positionAnnotation?.Dispose();
             _annotations = null;
-            _mapView.Dispose();
-            _searchBar.Dispose();
+            _mapView?.Dispose();
+            _searchBar?.Dispose();
             _webViewController = null;
 
             _discountCard = null;
@@ -1116,11 +1118,12 @@ namespace EltaTo.iOS
 
         public void SelectAnnotation(int index)
         {
-            // Only the lookup runs off the main thread; an index past the end throws inside the
-            // task, where nothing observes it.
+            // Only the lookup runs off the main thread, in the list as it is now; an index past the
+            // end throws inside the task, where nothing observes it.
+            var annotations = _annotations;
             Task.Run(() =>
             {
-                var ann = _annotations?[index];
+                var ann = annotations?[index];
                 if (ann != null)
                 {
                     BeginInvokeOnMainThread(() =>

@@ -1,5 +1,7 @@
 // Plain stand-in of the PureLayout binding (AutoPin... extensions on UIView) for running EltaTo off-device: records the constraints, solves nothing.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using CoreGraphics;
 
 namespace UIKit
@@ -8,15 +10,23 @@ namespace UIKit
 	public enum ALDimension { Width = 7, Height }
 	public enum ALRelation { LessThanOrEqual = -1, Equal, GreaterThanOrEqual }
 
-	/// <summary>Each call adds a constraint to the view it pins; unlike PureLayout, pinning a view that has no superview yet is allowed.</summary>
+	/// <summary>Each call adds a constraint to the view it pins; as in PureLayout, a view pinned to its superview or to another view must already share a superview with it, else the call throws.</summary>
 	public static class PureLayoutExtensions
 	{
 		static NSLayoutConstraint Add(UIView view, NSLayoutAttribute attribute, ALRelation relation, UIView other, NSLayoutAttribute otherAttribute, nfloat constant)
 		{
+			if (otherAttribute != NSLayoutAttribute.NoAttribute && (other == null || !ViewAndSuperviews(view).Any(other.IsDescendantOfView)))
+				throw new InvalidOperationException($"Can't constrain views that do not share a common superview: {view} and {other}.");
 			var c = new NSLayoutConstraint(view, attribute, (NSLayoutRelation)relation, other, otherAttribute, constant) { Active = true };
 			view.TranslatesAutoresizingMaskIntoConstraints = false;
 			view.AddConstraint(c);
 			return c;
+		}
+
+		static IEnumerable<UIView> ViewAndSuperviews(UIView view)
+		{
+			for (var v = view; v != null; v = v.Superview)
+				yield return v;
 		}
 
 		public static NSLayoutConstraint AutoPinEdgeToSuperviewEdge(this UIView view, ALEdge edge, nfloat inset = default, ALRelation relation = ALRelation.Equal) =>

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using CoreGraphics;
 using CoreLocation;
 using EltaTo.Interfaces;
 using EltaTo.iOS;
@@ -128,6 +129,27 @@ namespace EltaTo.Tests
 		}
 
 		[Fact]
+		public void ATollFreeNumberIsCalledAsListed()
+		{
+			CLLocationManager.DeviceLocation = new CLLocation(47.6097, -122.3422);
+			Open();
+			Run("tap Locate me");
+			Eventually("row 1. Pike Place Pharmacy");
+
+			Run("tap 1(800) 555-0199");
+			Run("alert Call");
+			Assert.Equal("tel:18005550199", UIApplication.SharedApplication.OpenedUrls.Last());
+		}
+
+		[Fact]
+		public void TheSearchOverlayShowsOnlyWhileTheFieldHasText()
+		{
+			Open();
+			Assert.Contains("[Search_Overlay]", Run("type 80202"));
+			Assert.DoesNotContain("[Search_Overlay]", Run("type "));
+		}
+
+		[Fact]
 		public void TheCardShowsAndHidesAsItsFlagsSay()
 		{
 			var screen = Open();
@@ -145,6 +167,20 @@ namespace EltaTo.Tests
 			screen = Run("tap Hide");
 			Assert.Contains("[Locate me]", screen);
 			Assert.False(Settings.TryGet<bool?>(Settings.SettingsKeys.IsDiscountCardShownKey));
+		}
+
+		[Fact]
+		public void TheHideButtonSitsOnTheCardHeadingAboveTheCard()
+		{
+			Open();
+			var card = _card.View.Subviews.OfType<DiscountCardView>().Single();
+			card.Frame = new CGRect(20, 300, 350, 203);
+
+			card.LayoutIfNeeded();
+
+			var views = _card.View.Subviews.ToList();
+			Assert.True(views.IndexOf(card.ExpandButton) > views.IndexOf(card));
+			Assert.Equal(new CGPoint(195, 333), card.ExpandButton.Center);
 		}
 
 		[Fact]

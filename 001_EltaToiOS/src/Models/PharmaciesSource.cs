@@ -66,10 +66,10 @@ namespace EltaTo.iOS.Models
                 // Numbers of nine characters or fewer are ignored and nothing is dialed.
                 if (phone.Length > 9)
                 {
-                    // The text "1 (800)" is replaced with a fixed full number, so any digits after
-                    // it in the field are added on.
+                    // The toll-free prefix "1 (800)" becomes "1800", followed by the rest of the
+                    // number without its spaces and dashes.
                     if (phone.Contains("1 (800)"))
-                        phone = phone.Replace("1 (800)", "18005550100");
+                        phone = phone.Replace("1 (800)", "1800").Replace(" ", string.Empty).Replace("-", string.Empty);
                     else
                         phone = phone.Replace("(", string.Empty).Replace(")", string.Empty).Replace(" ", string.Empty).Replace("-", string.Empty);
 

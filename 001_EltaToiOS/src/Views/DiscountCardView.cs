@@ -62,9 +62,9 @@ namespace EltaTo.iOS.Views
         {
 			var r = RxManager.Instance.GetCardInformation();
 
-			// Runs on every layout. The button is added first and the card second, so the card
-			// ends up later in the superview's subview order.
-			Superview?.Let(it => it.AddSubviews(new UIView[] { ExpandButton, this }));
+			// Runs on every layout. The card is added first and the button second, so the button
+			// stays above the card in the superview's subview order.
+			Superview?.Let(it => it.AddSubviews(new UIView[] { this, ExpandButton }));
 
 			_heading.Frame = new CGRect(0, 0, Frame.Width, 33);
 
@@ -86,9 +86,9 @@ namespace EltaTo.iOS.Views
 			_labelDisclaimer.Frame = new CGRect(10, _labelId.Frame.Bottom + 10, Frame.Width - 20, 18);
 
 			// The button is centred on the heading's bottom edge, so it straddles the heading and
-			// the first row.
+			// the first row; it lives in the superview, so the card's origin is added.
 			ExpandButton.Frame = new CGRect(0, 0, 40, 33);
-			ExpandButton.Center = new CGPoint(Frame.Width / 2, _heading.Frame.Bottom);
+			ExpandButton.Center = new CGPoint(Frame.X + Frame.Width / 2, Frame.Y + _heading.Frame.Bottom);
 
 			// Layout resizes its own frame: 203 with card info, 33 without.
 			Frame = new CGRect(Frame.Location, new CGSize(Frame.Width, (r != null) ? 203 : 33));

@@ -141,7 +141,8 @@ namespace EltaTo.iOS.Views
             _distance.Text = _distanceDescription;
 
             // Hides both phone and directions together. It is used for an empty phone, a phone
-            // with too few digits, and an empty address.
+            // with too few digits, and an empty address; a reused cell shows both again first.
+            _phoneNumber.Hidden = _direction.Hidden = false;
             Action hide = () =>
             {
                 _phoneNumber.Hidden = true;
