@@ -3,12 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using CoreGraphics;
 using EltaTo.DataAccessLayer;
 using EltaTo.Interfaces;
 using EltaTo.iOS;
 using EltaTo.iOS.Services;
+using EltaTo.iOS.Views;
 using EltaTo.iOS.WebControllers;
 using EltaTo.Managers;
+using Foundation;
 using Google.Analytics;
 using UIKit;
 using Xamarin.Essentials;
@@ -40,6 +43,7 @@ namespace EltaTo.Tests
 			return ScreenConsole.Describe();
 		}
 
+		static IEnumerable<UIView> Views(UIView view) => view.Subviews.SelectMany(Views).Prepend(view);
 
 		[Fact]
 		public void TilesOpenTheirTools()
@@ -68,6 +72,11 @@ namespace EltaTo.Tests
 
 			Eventually(() => ScreenConsole.Describe().Contains("row 1. Metformin"));
 			Assert.DoesNotContain("tile 1.", ScreenConsole.Describe());
+			var results = Views(ScreenConsole.TopController().View).OfType<UITableView>().Single(t => !t.Hidden);
+			var cell = results.CellAt(NSIndexPath.FromRowSection(0, 0));
+			cell.LayoutIfNeeded();
+			var labels = cell.Subviews.OfType<UILabel>().ToArray();
+			Assert.True(labels[0].Frame.Height > 0 && labels[1].Frame.Y >= labels[0].Frame.Bottom);
 
 			Run("row 1");
 			var web = Assert.IsType<GalmerexWebViewController>(ScreenConsole.TopController());
@@ -146,6 +155,10 @@ namespace EltaTo.Tests
 			var screen = Launch();
 			Assert.Contains("Are you a healthcare professional?", screen);
 			Assert.Contains("tile 1. Dosages", screen);
+			var feature = Views(ScreenConsole.TopController().View).OfType<FeatureView>().Single();
+			feature.Frame = new CGRect(0, 700, 390, 50);
+			feature.LayoutIfNeeded();
+			Assert.Equal(700, (double)feature.Superview.Subviews[^2].Frame.Y);
 
 			screen = Run("tap Yes");
 			Assert.True(Settings.Current.IsProfessional);

@@ -9,6 +9,7 @@ using EltaTo.iOS;
 using EltaTo.iOS.LockControllers;
 using EltaTo.iOS.Managers;
 using EltaTo.iOS.Services;
+using EltaTo.iOS.Views;
 using EltaTo.Managers;
 using EltaTo.Models;
 using EltaTo.Server;
@@ -78,6 +79,21 @@ namespace EltaTo.Tests
 			Assert.Contains("Report a problem " + Settings.Current.VersionSetting.Value, screen);
 			Assert.Contains(Settings.Current.VersionSetting.Value + " Version", screen);
 			Assert.DoesNotContain("Log out", screen);
+		}
+
+		[Fact]
+		public void RowsShowTheirTitlesAndKeepTheirBordersThroughLayoutPasses()
+		{
+			var table = _settings.TableView;
+			var cells = Enumerable.Range(0, (int)table.NumberOfSections())
+				.SelectMany(s => Enumerable.Range(0, (int)table.NumberOfRowsInSection(s)).Select(r => table.CellAt(NSIndexPath.FromRowSection(r, s)))).ToList();
+			Assert.True(cells.OfType<SwitchCell>().First().Subviews.OfType<UILabel>().Single().Frame.Width > 0);
+
+			var link = cells.OfType<LinkCell>().First();
+			link.LayoutIfNeeded();
+			var count = link.ContentView.Subviews.Length;
+			link.LayoutIfNeeded();
+			Assert.Equal(count, link.ContentView.Subviews.Length);
 		}
 
 		[Fact]

@@ -52,9 +52,9 @@ namespace EltaTo.iOS.Views
 	        TranslatesAutoresizingMaskIntoConstraints = true;
 
             // Example: superview width 375 gives x = 375 - 100 - 10 = 265 for a 100x50 white
-            // block.
+            // block, level with the bottom 50 pt of this view in the superview.
             var x = Superview.Frame.Width - (borderHeight * 2) - 10.0F;
-            var y = Frame.Height - borderHeight;
+            var y = Frame.Bottom - borderHeight;
             var border = new UIView(new CGRect(x, y, borderHeight * 2, borderHeight));
             border.BackgroundColor = UIColor.White;
             Superview.AddSubview(border);

@@ -10,6 +10,8 @@ namespace EltaTo.iOS.Views
 	public class LinkCell : UITableViewCell
 	{
         private UILabel _title;
+        private UIView _topBorder;
+        private UIView _bottomBorder;
        
         public static readonly NSString CellId = new NSString ("LinkCell");
 
@@ -43,14 +45,16 @@ namespace EltaTo.iOS.Views
             var borderHeight = 64f;
             
             TranslatesAutoresizingMaskIntoConstraints = true;
-            // New border views are added on every layout pass.
-            var topBorder = new UIView (new CGRect (0, 0, UIScreen.MainScreen.Bounds.Width, 1));
-			topBorder.BackgroundColor = UIColor.LightGray;
-            ContentView.AddSubview (topBorder);
+            // Each layout pass replaces the border views of the previous one.
+            _topBorder?.RemoveFromSuperview ();
+            _bottomBorder?.RemoveFromSuperview ();
+            _topBorder = new UIView (new CGRect (0, 0, UIScreen.MainScreen.Bounds.Width, 1));
+			_topBorder.BackgroundColor = UIColor.LightGray;
+            ContentView.AddSubview (_topBorder);
             
-            var bottomBorder = new UIView (new CGRect (0, Frame.Height - 1, UIScreen.MainScreen.Bounds.Width, 1));
-			bottomBorder.BackgroundColor = UIColor.LightGray;
-            ContentView.AddSubview (bottomBorder);
+            _bottomBorder = new UIView (new CGRect (0, Frame.Height - 1, UIScreen.MainScreen.Bounds.Width, 1));
+			_bottomBorder.BackgroundColor = UIColor.LightGray;
+            ContentView.AddSubview (_bottomBorder);
             
             _title.SizeToFit ();
             // Example: title height 20 gives y = (64 - 20) / 2 = 22.

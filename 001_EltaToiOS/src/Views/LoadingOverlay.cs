@@ -10,7 +10,7 @@ namespace EltaTo.iOS.Views
         private UIActivityIndicatorView activitySpinner;
         private UILabel loadingLabel;
 
-        public LoadingOverlay(CGRect frame)
+        public LoadingOverlay(CGRect frame) : base(frame)
         {
             // configurable bits
             BackgroundColor = UIColor.Black;
@@ -45,11 +45,11 @@ namespace EltaTo.iOS.Views
                 Frame = new CGRect(0, 0, 150, 44)
             };
             loadingLabel.SizeToFit();
-            // Positioned from screen bounds, not from the frame passed in. The width is forced to
-            // 150, while x is centred on the sized width.
+            // Positioned from the frame passed in, 150 wide and centred on it, just below the
+            // centre point.
             loadingLabel.Frame = new CGRect(
-	            UIScreen.MainScreen.Bounds.Width/2-(loadingLabel.Bounds.Width/2), 
-				(UIScreen.MainScreen.Bounds.Height / 2) - 50 + 8, 
+	            centerX - (150 / 2), 
+				centerY + 8, 
 				150,
 				loadingLabel.Bounds.Height + 8);
             

@@ -9,6 +9,8 @@ namespace EltaTo.iOS.Views
 	{
 		[Preserve(Conditional = true)]
 		public UIButton PrintButton;
+		private UIView _border;
+		private UIView _topBorder;
 
 		public PrintView()
 		{
@@ -24,17 +26,18 @@ namespace EltaTo.iOS.Views
 		}
 
 		/// <summary>
-		/// Each layout pass adds fresh border views. The height is fixed at 41: a 40 pt button plus
-		/// a 1 pt border.
+		/// Each layout pass replaces the border views of the previous one. The height is fixed at 41:
+		/// a 40 pt button plus a 1 pt border.
 		/// </summary>
 		public override void LayoutSubviews()
 		{
 			var borderHeight = 1;
 			// The bottom border uses the frame height from before the resize below and goes into
 			// the superview, not this view.
-			var border = new UIView(new CoreGraphics.CGRect(0, Frame.Height - borderHeight, Frame.Width, borderHeight));
-			border.BackgroundColor = UIColor.FromRGB(240, 241, 243);
-			Superview.AddSubview(border);
+			_border?.RemoveFromSuperview();
+			_border = new UIView(new CoreGraphics.CGRect(0, Frame.Height - borderHeight, Frame.Width, borderHeight));
+			_border.BackgroundColor = UIColor.FromRGB(240, 241, 243);
+			Superview.AddSubview(_border);
 			AddTopBorder();
 			Frame = new CoreGraphics.CGRect(Frame.Location, new CoreGraphics.CGSize(Frame.Width, 41));
 
@@ -49,9 +52,10 @@ namespace EltaTo.iOS.Views
 		/// </summary>
 		public void AddTopBorder()
 		{
-			var topBorder = new UIView(new CoreGraphics.CGRect(0, 0, UIScreen.MainScreen.Bounds.Width, 1));
-			topBorder.BackgroundColor = UIColor.FromRGB(240, 241, 243);
-			AddSubview(topBorder);
+			_topBorder?.RemoveFromSuperview();
+			_topBorder = new UIView(new CoreGraphics.CGRect(0, 0, UIScreen.MainScreen.Bounds.Width, 1));
+			_topBorder.BackgroundColor = UIColor.FromRGB(240, 241, 243);
+			AddSubview(_topBorder);
 		}
 
 		public void Destroy()

@@ -58,8 +58,11 @@ namespace EltaTo.iOS.Views
 
 			var margin = 15;
 
+			// Each label is sized to its text within the width, the source below the term.
 			_title.Frame = new CGRect(margin, 10, UIScreen.MainScreen.Bounds.Width - (margin * 4), 0);
-			_subTitle.Frame = new CGRect(margin, 10, UIScreen.MainScreen.Bounds.Width - (margin * 4), 0);
+			_title.SizeToFit();
+			_subTitle.Frame = new CGRect(margin, _title.Frame.Bottom, UIScreen.MainScreen.Bounds.Width - (margin * 4), 0);
+			_subTitle.SizeToFit();
 
 			// Shifts the content view 15 pt right without narrowing it.
 			var result = Bounds;

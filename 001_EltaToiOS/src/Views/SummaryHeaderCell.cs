@@ -50,6 +50,8 @@ namespace EltaTo.iOS.Views
 
             var margin = 9.0F;
 
+            // The width is set first so the summary wraps within it when sized.
+            _summary.Frame = new CGRect(15, margin, UIScreen.MainScreen.Bounds.Width - 15, 0);
             _summary.SizeToFit ();
             _summary.Frame = new CGRect(15, margin, UIScreen.MainScreen.Bounds.Width - 15, _summary.Bounds.Height);
             _description.SizeToFit ();

@@ -28,7 +28,6 @@ namespace EltaTo.iOS.Views
 				Font = UIFont.PreferredBody,
 				TextColor = UIColor.Black
 			};
-			title.SizeToFit ();
 
             // The switch sits 80 pt from the screen's right edge.
             switchView = new UISwitch { 
@@ -54,6 +53,7 @@ namespace EltaTo.iOS.Views
                 return;
 
             this.title.Text = setting.DisplayName;
+            title.SizeToFit ();
             switchView.On = setting.IsEnabled;
 
             AccessibilityLabel = string.Format ("{0} {1}. Double tap to change {1}", setting.DisplayName, setting.GetOnOffString (setting.IsEnabled));
