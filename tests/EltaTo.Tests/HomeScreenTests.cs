@@ -159,6 +159,9 @@ namespace EltaTo.Tests
 			feature.Frame = new CGRect(0, 700, 390, 50);
 			feature.LayoutIfNeeded();
 			Assert.Equal(700, (double)feature.Superview.Subviews[^2].Frame.Y);
+			var count = feature.Superview.Subviews.Length + feature.Subviews.Length;
+			feature.LayoutIfNeeded();
+			Assert.Equal(count, feature.Superview.Subviews.Length + feature.Subviews.Length);
 
 			screen = Run("tap Yes");
 			Assert.True(Settings.Current.IsProfessional);

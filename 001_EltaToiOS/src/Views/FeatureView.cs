@@ -12,6 +12,8 @@ namespace EltaTo.iOS.Views
         [Preserve(Conditional = true)]
         public UIButton NoButton;
         private UILabel _title;
+        private UIView _border;
+        private UIView _topBorder;
 
         public FeatureView(string titleText)
         {
@@ -55,7 +57,9 @@ namespace EltaTo.iOS.Views
             // block, level with the bottom 50 pt of this view in the superview.
             var x = Superview.Frame.Width - (borderHeight * 2) - 10.0F;
             var y = Frame.Bottom - borderHeight;
-            var border = new UIView(new CGRect(x, y, borderHeight * 2, borderHeight));
+            // Each layout pass replaces the border views of the previous one.
+            _border?.RemoveFromSuperview();
+            var border = _border = new UIView(new CGRect(x, y, borderHeight * 2, borderHeight));
             border.BackgroundColor = UIColor.White;
             Superview.AddSubview(border);
 			AddTopBorder();
@@ -75,9 +79,10 @@ namespace EltaTo.iOS.Views
         public void AddTopBorder()
         {
             // 100 pt short of screen width, leaving the button area without a top line.
-            var topBorder = new UIView(new CGRect(0, 0, UIScreen.MainScreen.Bounds.Width - 100, 1));
-            topBorder.BackgroundColor = UIColor.FromRGB(240, 241, 243);
-	        AddSubview(topBorder);
+            _topBorder?.RemoveFromSuperview();
+            _topBorder = new UIView(new CGRect(0, 0, UIScreen.MainScreen.Bounds.Width - 100, 1));
+            _topBorder.BackgroundColor = UIColor.FromRGB(240, 241, 243);
+	        AddSubview(_topBorder);
         }
         
         /// <summary>
