@@ -239,6 +239,7 @@ namespace EltaTo.iOS
             _searchOverlayButton = new UIButton(UIButtonType.Custom)
             {
                 BackgroundColor = AppColours.GALMEREXPurpleColor,
+                Alpha = 0,
                 AccessibilityLabel = NSBundle.MainBundle.LocalizedString("Search_Overlay", "Search_Overlay"),
             };
 
@@ -706,6 +707,7 @@ namespace EltaTo.iOS
         {
             set
             {
+                _spinner.Hidden = !value;
                 if (value)
                     _spinner.StartAnimating();
                 else

@@ -144,7 +144,7 @@ namespace EltaTo.Tests
 		[Fact]
 		public void TheSearchOverlayShowsOnlyWhileTheFieldHasText()
 		{
-			Open();
+			Assert.DoesNotContain("[Search_Overlay]", Open());
 			Assert.Contains("[Search_Overlay]", Run("type 80202"));
 			Assert.DoesNotContain("[Search_Overlay]", Run("type "));
 		}
