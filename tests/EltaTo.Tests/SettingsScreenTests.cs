@@ -113,11 +113,33 @@ namespace EltaTo.Tests
 		{
 			Assert.Contains("ALERT:  - Must be 4 digit PIN.", Run("tap PIN Lock", "type 12", "tap Set PIN"));
 			Run("alert OK");
-			Assert.IsType<SettingsViewController>(ScreenConsole.TopController());
+			Assert.IsType<LockSetViewController>(ScreenConsole.TopController());
 
-			Assert.Contains("ALERT:  - Wrong PIN", Run("tap PIN Lock", "type 1234", "tap Set PIN", "type 4321", "tap Set PIN"));
+			Assert.Contains("ALERT:  - Wrong PIN", Run("type 1234", "tap Set PIN", "type 4321", "tap Set PIN"));
+			Run("alert OK");
+			Assert.IsType<LockSetViewController>(ScreenConsole.TopController());
 			Assert.Null(Settings.Current.PinValue);
-			Assert.Contains("PIN Lock (off)", Run("alert OK"));
+			Assert.Contains("PIN Lock (off)", Run("tap Cancel"));
+		}
+
+		[Fact]
+		public void StoredPinIsNotPassedByAWrongPinOrHelp()
+		{
+			Settings.Current.PinValue = "1234";
+
+			Assert.Contains("ALERT:  - Wrong PIN", Run("tap PIN Lock", "alert Remove", "type 9999", "tap Enter"));
+			Assert.Contains("ALERT:  - Wrong PIN", Run("alert OK", "tap Help", "type 5555", "tap Enter"));
+			Assert.Equal("1234", Settings.Current.PinValue);
+		}
+
+		[Fact]
+		public void BackDuringAFirstSetupThatCannotBeCancelledStartsItOver()
+		{
+			string saved = null;
+			_settings.PresentViewController(new LockSetViewController(new LockViewOptions { CanCancel = false, CallbackHandler = (isValid, pin) => saved = pin }), false, null);
+
+			Run("type 1234", "tap Set PIN", "tap Cancel", "type 5678", "tap Set PIN", "type 5678", "tap Set PIN");
+			Assert.Equal("5678", saved);
 		}
 
 		[Fact]

@@ -63,10 +63,11 @@ namespace EltaTo.Tests
 			Assert.Equal("nothing to go back from", ScreenConsole.Execute("back"));
 			Assert.IsType<LockSetViewController>(ScreenConsole.TopController());
 			Assert.Contains("Wrong PIN", Run("type 9999", "tap Enter"));
-			Run("alert OK", "tap Back", "tap Help", "type 5555", "tap Set PIN", "type 5555", "tap Set PIN");
+			Assert.Contains("Wrong PIN", Run("alert OK", "tap Back", "tap Help", "type 5555", "tap Enter"));
+			Run("alert OK");
 			Assert.IsType<LockSetViewController>(ScreenConsole.TopController());
 
-			Run("tap Cancel", "type 1234", "tap Enter");
+			Run("type 1234", "tap Enter");
 			Assert.IsType<RootViewController>(ScreenConsole.TopController());
 		}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Foundation;
 using LocalAuthentication;
 using UIKit;
@@ -87,6 +88,11 @@ namespace EltaTo.iOS.LockControllers
 
         private void LockHelp_TouchUpInside(object sender, EventArgs e)
         {
+            // A screen that checks the stored PIN stays in check mode, so a new PIN cannot pass it.
+            if (_options.VerificationPin != null)
+            {
+                return;
+            }
             _lockTitle.Text = _pinEntry.Text;
             _pinEntry.Placeholder = "";
             _pinEntry.Text = "";
@@ -103,7 +109,7 @@ namespace EltaTo.iOS.LockControllers
                 _cancelPinButton.SetTitle(EDIT_CANCEL_TEXT, UIControlState.Normal);
                 _isVerifying = false;
             }
-            // Leaves check mode whichever branch ran.
+            // Setup starts over whichever branch ran.
             _isVerifying = false;
         }
 
@@ -131,9 +137,8 @@ namespace EltaTo.iOS.LockControllers
             else
             {
                 var pin = _pinEntry.Text.Trim();
-                // Only the length is checked; after Trim, any four characters pass, such as
-                // "12ab".
-                if (pin.Length == 4)
+                // After Trim, exactly four digits pass.
+                if (pin.Length == 4 && pin.All(char.IsDigit))
                 {
                     _isVerifying = true;
                     _lockTitle.Text = EDIT_VERIFY_LABEL_TEXT;
@@ -180,12 +185,12 @@ namespace EltaTo.iOS.LockControllers
         public void Cancel()
         {
             // When cancelling is not allowed, cancelling during setup switches back to checking
-            // the stored PIN instead of closing.
+            // the stored PIN instead of closing, or without one starts the setup over.
             if (!_options.CanCancel && !_isVerifying)
             {
-                _isVerifying = true;
-                _setPinButton.SetTitle(CHECK_OK_TEXT, UIControlState.Normal);
-                _lockTitle.Text = EDIT_VERIFY_LABEL_TEXT;
+                _isVerifying = _options.VerificationPin != null;
+                _setPinButton.SetTitle(_isVerifying ? CHECK_OK_TEXT : EDIT_SET_LABEL_TEXT, UIControlState.Normal);
+                _lockTitle.Text = _isVerifying ? EDIT_VERIFY_LABEL_TEXT : EDIT_SET_LABEL_TEXT;
                 _pinValue = _options.VerificationPin;
                 _pinEntry.Text = "";
                 _pinEntry.Placeholder = "";
@@ -203,7 +208,8 @@ namespace EltaTo.iOS.LockControllers
         private void CancelPinButton_TouchUpInside(object sender, EventArgs e)
         {
             // If cancelling is not allowed, the callback is never reached in the else branch
-            // because it returns early; the user is sent back to checking the stored PIN.
+            // because it returns early; the user is sent back to checking the stored PIN, or
+            // without one to the start of the setup.
             if (!_options.CanCancel)
             {
                 if (!_isVerifying && _options.IsEditMode)
@@ -212,9 +218,9 @@ namespace EltaTo.iOS.LockControllers
                 }
                 else
                 {
-                    _isVerifying = true;
-                    _setPinButton.SetTitle(CHECK_OK_TEXT, UIControlState.Normal);
-                    _lockTitle.Text = EDIT_VERIFY_LABEL_TEXT;
+                    _isVerifying = _options.VerificationPin != null;
+                    _setPinButton.SetTitle(_isVerifying ? CHECK_OK_TEXT : EDIT_SET_LABEL_TEXT, UIControlState.Normal);
+                    _lockTitle.Text = _isVerifying ? EDIT_VERIFY_LABEL_TEXT : EDIT_SET_LABEL_TEXT;
                     _pinValue = _options.VerificationPin;
                     _pinEntry.Text = "";
                     _pinEntry.Placeholder = "";
@@ -271,10 +277,9 @@ namespace EltaTo.iOS.LockControllers
         private void ShowAlert(string title, string message, Action<UIAlertAction> cancelCallback)
         {
             var alertController = UIAlertController.Create(title, message, UIAlertControllerStyle.Alert);
-            // With no callback supplied, OK dismisses this whole screen, not just the alert, unless
-            // the screen may not be cancelled (the PIN check at launch).
-            var cancelHandler = cancelCallback ?? new Action<UIAlertAction>((a) => { if (_options.CanCancel) DismissViewController(true, null); });
-            alertController.AddAction(UIAlertAction.Create("OK", UIAlertActionStyle.Default, cancelHandler));
+            // With no callback supplied, OK closes only the alert; this screen stays until it is
+            // passed or cancelled.
+            alertController.AddAction(UIAlertAction.Create("OK", UIAlertActionStyle.Default, cancelCallback));
             PresentViewController(alertController, true, null);
             // A fresh LAContext is made after an alert during biometric use, so the next attempt
             // does not reuse the old context.
@@ -334,9 +339,10 @@ namespace EltaTo.iOS.LockControllers
                             ShowAlert("Authentication failed with one or more incorrect attempts", string.Format("Please go to Settings -> ID -> {0} and add your fingerprint", biometryType), new Action<UIAlertAction>(OnEnrollAlertClosed));
                         });
                     }
-                    else
+                    else if (error.Code == (long)LAStatus.TouchIDLockout)
                     {
-                        // Every other failure, including a user cancel, shows the lockout alert.
+                        // Only a lockout shows the lockout alert; after any other failure, such as
+                        // a user cancel, the PIN is entered instead.
                         InvokeOnMainThread(() =>
                         {
                             UIAlertController resetAction = UIAlertController.Create(biometryType + " Error",
