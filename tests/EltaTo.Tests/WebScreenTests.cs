@@ -130,6 +130,53 @@ namespace EltaTo.Tests
 		}
 
 		[Fact]
+		public void ReachingTheRememberedForwardPageCancelsTheScreenPushedEarlier()
+		{
+			var nav = new UINavigationController(new WebLabelingController(new NSUrl("https://m.pharmsite.example/label/a")));
+			new UIWindow { RootViewController = nav }.MakeKeyAndVisible();
+			var web = Web(nav.TopViewController.View);
+			web.ClickLink(new NSUrl("https://m.pharmsite.example/label/x"), newWindow: true);
+			Assert.Equal(2, nav.ViewControllers.Length);
+			var pushed = (WebLabelingController)nav.TopViewController;
+
+			web.ClickLink(new NSUrl("https://m.pharmsite.example/label/b"));
+			web.GoBack();
+			web.ClickLink(new NSUrl("https://m.pharmsite.example/label/b"), newWindow: true);
+
+			Assert.True(pushed.CancelToken.IsCancellationRequested);
+			Assert.Equal(3, nav.ViewControllers.Length);
+		}
+
+		[Fact]
+		public void LinkAimedAtNoFrameOpensNoLabelingScreenOverOtherScreens()
+		{
+			_ = new WebLabelingController(new NSUrl("https://m.pharmsite.example/label/a")).View;
+			var web = Web(Open().View);
+
+			web.ClickLink(new NSUrl(Url("/drugs/ibuprofen.html")), newWindow: true);
+
+			Assert.IsType<GalmerexWebViewController>(_home.TopViewController);
+		}
+
+		[Fact]
+		public void SearchStateOpensThePharmacyPriceSearch()
+		{
+			NavigationManager.Instance.SearchState = new NavigationState { ZipCode = "78701", Distance = "5" };
+			NavigationManager.Instance.LastState = new NavigationState();
+			try
+			{
+				var web = Web(Open().View);
+
+				Assert.Equal(Url("/medication/search-for-pharmacy-prices/?searchquery=78701&preference=zip&type=pharmacy&distance=5"), web.LoadedUrls.Single());
+			}
+			finally
+			{
+				NavigationManager.Instance.SearchState = null;
+				NavigationManager.Instance.LastState = null;
+			}
+		}
+
+		[Fact]
 		public void UserAgentFollowsTheDomain()
 		{
 			var web = Web(Open().View);

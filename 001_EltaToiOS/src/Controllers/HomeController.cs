@@ -3,7 +3,7 @@ using WebKit;
 namespace EltaTo.iOS.Controllers
 {
     /// <summary>
-    /// The home web view of the labeling screens, whose user agent the navigation delegate sets.
+    /// The home web view of the labeling screens.
     /// </summary>
     public static class HomeController
     {

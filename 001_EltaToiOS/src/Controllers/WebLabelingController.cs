@@ -33,7 +33,7 @@ namespace EltaTo.iOS.Controllers
 
             _webView = new WKWebView(View.Bounds, new WKWebViewConfiguration()) { NavigationDelegate = Navigator };
             View.AddSubview(_webView);
-            // The first labeling page becomes the home web view whose agent the delegate sets.
+            // The first labeling page becomes the home web view.
             HomeController.Web = HomeController.Web ?? _webView;
             _webView.LoadRequest(new NSUrlRequest(_url));
         }

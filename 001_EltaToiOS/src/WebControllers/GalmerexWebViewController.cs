@@ -123,27 +123,25 @@ namespace EltaTo.iOS.WebControllers
                 if (lastState != null)
                 {
                     // Prefers the timestamp of the back item, falls back to the current item, and
-                    // uses 0 when there is no web view.
+                    // uses 0 and no URL when there is no web view or no page yet.
                     long timestamp = _webView?.CanGoBack ?? false
                         ? _webView.BackForwardList.BackItem.Timestamp
-                        : _webView?.BackForwardList.CurrentItem.Timestamp ?? 0;
+                        : _webView?.BackForwardList.CurrentItem?.Timestamp ?? 0;
 
-                    NavigationManager.Instance.UpdateLastState(_webView.Url.AbsoluteString, timestamp, false);
+                    NavigationManager.Instance.UpdateLastState(_webView?.Url?.AbsoluteString, timestamp, false);
                 }
 	        	
                 // build URL from our pharmacies
-              	string url = $"{AppConstants.WebUrl}medication/search-for-pharmacy-prices/";
+              	string url = $"{AppConstants.WebUrl}/medication/search-for-pharmacy-prices/";
                 string slug = state.DrugSlug;
-                var containsSlug = false;
                 if (!String.IsNullOrEmpty(slug))
                 {
                     url += $"{slug}/";
-                    containsSlug = true;
                 }
                 var zip = state.ZipCode;
                 if (!String.IsNullOrEmpty(zip))
                 {
-                $"?searchquery={zip}&preference=zip&type=pharmacy" .Then(it => url += containsSlug ? it : it.Replace("?", "&"));
+                $"?searchquery={zip}&preference=zip&type=pharmacy" .Then(it => url += it);
                 }
                 var distance = state.Distance;
                 if (!String.IsNullOrEmpty(distance))

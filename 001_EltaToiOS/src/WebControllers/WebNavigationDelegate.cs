@@ -121,15 +121,10 @@ namespace EltaTo.iOS.WebControllers
             }
 
 
-            // A fresh token source is made per decision, so only the pushed controller and this
-            // delegate share it.
-            cancelTokenSource = new CancellationTokenSource();
-            cancelToken = cancelTokenSource.Token;
-
             System.Diagnostics.Debug.WriteLine("nav.TargetFrame: " + navigationAction.TargetFrame);
             // Temp is "" only for labeling screens; that empty value is what lets the branch below
-            // open links in new screens.
-            if (EltaTo.Models.Constants.Temp == null)
+            // open links in new screens. An empty value left by another screen is decided again.
+            if (string.IsNullOrEmpty(EltaTo.Models.Constants.Temp))
             {
                 if (viewController.ToString().Contains("EltaTo_iOS_Controllers_WebLabelingController"))
                     EltaTo.Models.Constants.Temp = "";
@@ -180,7 +175,7 @@ namespace EltaTo.iOS.WebControllers
                 // Going back to the same URL, or from the cons page to a pregnancy page, pops the
                 // monograph rather than pushing a duplicate; the cast assumes the owner is a
                 // WebLabelingController.
-                if (webView.BackForwardList.BackItem.Url.AbsoluteString == webView.Url.AbsoluteString ||
+                if (webView.BackForwardList.BackItem?.Url.AbsoluteString == webView.Url.AbsoluteString ||
                     (webView.Request.Url.AbsoluteString.Contains("m.pharmsite.example/cons") && navigationAction.Request.Url.AbsoluteString.Contains("m.pharmsite.example/pregnancy/")))
                 {
                     ((WebLabelingController)viewController).PopMonograph();
@@ -188,6 +183,11 @@ namespace EltaTo.iOS.WebControllers
                     return;
                 }
 
+
+                // A fresh token source is made per pushed screen, so only the pushed controller and
+                // this delegate share it.
+                cancelTokenSource = new CancellationTokenSource();
+                cancelToken = cancelTokenSource.Token;
 
                 var newLabelingController = new WebLabelingController(navigationAction.Request.Url);
                 newLabelingController.CancelTokenSource = this.cancelTokenSource;
@@ -289,17 +289,16 @@ namespace EltaTo.iOS.WebControllers
             {
                 var allTargetTerms = new NSString("*");
                 WebProcess.Current.SetObjectforKeyedSubscript(NSObject.FromObject(allTargetTerms), new NSString("*"));
-                // On labeling screens the agent is set on the shared HomeController web view, not
-                // on the one navigating.
-                WebProcess.Current.SetObjectforKeyedSubscript(NSObject.FromObject(allTargetTerms), new NSString(HomeController.DomainFromUrl(HomeController.Web.Url.ToString())));
+                // On labeling screens the agent is set on the web view navigating, by its own URL.
+                WebProcess.Current.SetObjectforKeyedSubscript(NSObject.FromObject(allTargetTerms), new NSString(HomeController.DomainFromUrl(webView.Url.ToString())));
 
-                if (HomeController.Web.Url.AbsoluteString.Contains("pharmsite.example") == false)
+                if (webView.Url.AbsoluteString.Contains("pharmsite.example") == false)
                 {
-                    HomeController.Web.CustomUserAgent = Constants.UserAgentDefault;
+                    webView.CustomUserAgent = Constants.UserAgentDefault;
                 }
                 else
                 {
-                    HomeController.Web.CustomUserAgent = Constants.Current.UserAgent;
+                    webView.CustomUserAgent = Constants.Current.UserAgent;
                 }
             }
             else
