@@ -94,10 +94,10 @@ namespace EltaTo.iOS
         {
             if (e.NetworkAccess == NetworkAccess.Internet)
             {
+                Connectivity.ConnectivityChanged -= ConnectivityChanged;  // Only want to do this once.
                 // To allow for the network connection to be initialised before restoring account status.
                 await Task.Delay(1500);
                 InitialiseInventory();
-                Connectivity.ConnectivityChanged -= ConnectivityChanged;  // Only want to do this once.
             }
         }
 
@@ -163,9 +163,8 @@ namespace EltaTo.iOS
                             if (!PurchaseManager.AllProductDataFetched && !token.IsCancellationRequested)
                             {
                                 _hasTimerStarted = false;
-                                // Called from a thread-pool thread, while Loading changes UIKit
-                                // views.
-                                Loading(false);
+                                // Loading changes UIKit views, so it runs on the main thread.
+                                InvokeOnMainThread(() => Loading(false));
                             }
                         }
                         catch (Exception e)
@@ -240,7 +239,7 @@ namespace EltaTo.iOS
         {
             base.Dispose(disposing);
             // Release any cached data, images, etc. that aren't in use.
-            _loadingOverlay.Dispose();
+            _loadingOverlay?.Dispose();
             _loadingOverlay = null;
         }
         #endregion

@@ -6,6 +6,7 @@ using EltaTo.Interfaces;
 using EltaTo.iOS.Services;
 using EltaTo.Managers;
 using Google.Analytics;
+using UserNotifications;
 using Xunit;
 
 namespace EltaTo.Tests
@@ -39,6 +40,31 @@ namespace EltaTo.Tests
 			var error = Microsoft.AppCenter.Crashes.Crashes.TrackedErrors.Last();
 			Assert.Equal("boom", error.Exception.Message);
 			Assert.Equal("token", error.Properties["DeviceToken"]);
+		}
+
+		[Fact]
+		public void AnalyticsSettingChangesReachTheTracker()
+		{
+			AnalyticsService.Current.Initialize();
+
+			AnalyticsService.Analytics.UserId = "user-7";
+
+			var tracker = (Tracker)Gai.SharedInstance.DefaultTracker;
+			tracker.Send(DictionaryBuilder.CreateScreenView().Build());
+			Assert.Equal("user-7", tracker.SentHits.Last()["&uid"]);
+		}
+
+		[Fact]
+		public void RemovingAllNotificationsClearsTheScheduledOnes()
+		{
+			var service = new NotificationService();
+			service.CreateLocalNotification("Renewal", "Due soon", DateTime.Now.AddDays(3), "renewal");
+
+			service.RemoveAllLocalNotifications();
+
+			UNNotificationRequest[] pending = null;
+			UNUserNotificationCenter.Current.GetPendingNotificationRequests(requests => pending = requests);
+			Assert.Empty(pending);
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 namespace EltaTo.iOS.Services
 {
@@ -8,12 +9,24 @@ namespace EltaTo.iOS.Services
 	/// </summary>
 	public class AnalyticSettings : INotifyPropertyChanged
 	{
+		string _screenName;
+		double _dispatchInterval = Constants.DEFAULT_ANALYTICS_DISPATCH;
+		bool _dryRun;
+		string _userId;
+		string _clientId;
+
 		public event PropertyChangedEventHandler PropertyChanged;
 
-		public string ScreenName { get; set; }
-		public double DispatchInterval { get; set; } = Constants.DEFAULT_ANALYTICS_DISPATCH;
-		public bool DryRun { get; set; }
-		public string UserId { get; set; }
-		public string ClientId { get; set; }
+		public string ScreenName { get => _screenName; set => Set(ref _screenName, value); }
+		public double DispatchInterval { get => _dispatchInterval; set => Set(ref _dispatchInterval, value); }
+		public bool DryRun { get => _dryRun; set => Set(ref _dryRun, value); }
+		public string UserId { get => _userId; set => Set(ref _userId, value); }
+		public string ClientId { get => _clientId; set => Set(ref _clientId, value); }
+
+		void Set<T>(ref T field, T value, [CallerMemberName] string name = null)
+		{
+			field = value;
+			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+		}
 	}
 }

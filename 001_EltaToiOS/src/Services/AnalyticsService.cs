@@ -38,10 +38,9 @@ namespace EltaTo.iOS.Services
         }
 
         /// <summary>
-        /// A get-only static with no initializer, so it stays null unless set elsewhere, and
-        /// Initialize then subscribes to nothing.
+        /// The tracker's settings; Initialize copies their changes onto the shared tracker.
         /// </summary>
-        public static AnalyticSettings Analytics { get; }
+        public static AnalyticSettings Analytics { get; } = new AnalyticSettings();
 
         #endregion
 

@@ -162,9 +162,9 @@ namespace EltaTo.iOS.Services
 
         public void RemoveAllLocalNotifications()
         {
-            // Uses the UIApplication API, not UNUserNotificationCenter, so requests added through
-            // the notification center above may stay pending.
-            UIApplication.SharedApplication.CancelAllLocalNotifications();
+            // The requests above were added through the notification center, so they are removed
+            // there.
+            UNUserNotificationCenter.Current.RemoveAllPendingNotificationRequests();
         }
 
         public void RemoveLocalNotification(TransactionReceipt receipt)
