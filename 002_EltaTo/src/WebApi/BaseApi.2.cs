@@ -22,7 +22,7 @@ namespace EltaTo.WebApi
             {
                 // Every request is sent as POST, even for reads.
                 var request = new HttpRequestMessage(HttpMethod.Post, url);
-                AddHeaders(_httpClient);
+                AddHeaders(request);
                 // Cancellation is checked only before sending; the token is not passed to
                 // SendAsync, so a send in flight can't be stopped this way.
                 cancelToken.ThrowIfCancellationRequested();
@@ -60,7 +60,7 @@ namespace EltaTo.WebApi
             try
             {
                 var request = new HttpRequestMessage(HttpMethod.Post, url);
-                AddHeaders(_httpClient);
+                AddHeaders(request);
                 cancelToken.ThrowIfCancellationRequested();
                 AddCookies(request);
                 // The body is sent as UTF-8 JSON; a null jsonValue is caught by the general

@@ -44,18 +44,16 @@ namespace EltaTo.WebApi
         private string _sessionHashCookie;
         public string SessionHashCookie { set { _sessionHashCookie = value; } }
 
-        private void AddHeaders(HttpClient client)
+        private void AddHeaders(HttpRequestMessage message)
         {
-            // Default headers are shared by every request on this client, so they are cleared and
-            // set again before each send rather than added twice.
-            client.DefaultRequestHeaders.Clear();
-            client.DefaultRequestHeaders.ConnectionClose = true;
-            client.DefaultRequestHeaders.Add("X-Requested-With", "XMLHttpRequest");
+            // The headers go on each request, not on the shared client, so requests sent at the
+            // same time don't change each other's headers.
+            message.Headers.ConnectionClose = true;
+            message.Headers.Add("X-Requested-With", "XMLHttpRequest");
             // Basic auth carries Configuration.Authentication encoded as ASCII then Base64;
             // non-ASCII characters turn into '?'.
-            client.DefaultRequestHeaders.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes(Configuration.Authentication)));
-            client.DefaultRequestHeaders.UserAgent.Clear();
-            client.DefaultRequestHeaders.UserAgent.Add(new ProductInfoHeaderValue("EltaTo", null));
+            message.Headers.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes(Configuration.Authentication)));
+            message.Headers.UserAgent.Add(new ProductInfoHeaderValue("EltaTo", null));
         }
 
         private void AddCookies(HttpRequestMessage message)
