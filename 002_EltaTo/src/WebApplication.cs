@@ -73,16 +73,15 @@ namespace EltaTo
             {
                 var url = this._subUrl;
 
-                // A relative path (no shop host in it) gets the configured base URL put in front,
-                // e.g. "/rx" becomes "{BaseUrl}/rx". A null _subUrl throws here.
-                if (!url.Contains("shop.example"))
+                // A relative path (no shop host and no scheme in it) gets the configured base URL
+                // put in front, e.g. "/rx" becomes "{BaseUrl}/rx". A null _subUrl throws here.
+                if (!url.Contains("shop.example") && !url.Contains("://"))
                 {
                     url = $"{Api.Configuration.Current[Key.BaseUrl]}{url}";
                 }
 
-                // The host swaps run only when the https www host is present, so a link on any of
-                // the other listed hosts passes through unchanged.
-                if (url.Contains("https://www.shop.example"))
+                // A link on any of the listed hosts gets the configured base URL in its place.
+                if (url.Contains("shop.example") || url.Contains("staging.agency.example"))
                 {
                     url = url.Replace("https://www.shop.example", $"{Api.Configuration.Current[Key.BaseUrl]}");
                     url = url.Replace("http://www.shop.example", $"{Api.Configuration.Current[Key.BaseUrl]}");

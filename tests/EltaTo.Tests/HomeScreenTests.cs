@@ -23,7 +23,7 @@ namespace EltaTo.Tests
 	{
 		TabBarController _tabs;
 
-		const string StoredTiles = "[{\"id\":1,\"name\":\"drugs_dosage_az\",\"description\":\"Dosages\",\"ordinalConsumer\":1,\"ordinalProfessional\":3}," +
+		const string StoredTiles = "[{\"id\":1,\"name\":\"drugs_dosage_az\",\"description\":\"Dosages\",\"url\":\"http://staging.agency.example/dosage\",\"ordinalConsumer\":1,\"ordinalProfessional\":3}," +
 			"{\"id\":18,\"name\":\"remove_ads\",\"description\":\"Remove Ads\",\"ordinalConsumer\":2,\"ordinalProfessional\":2}," +
 			"{\"id\":20,\"name\":\"drug_discount_card\",\"description\":\"Discount Card\",\"url\":\"/card\",\"ordinalConsumer\":3,\"ordinalProfessional\":1}]";
 
@@ -52,6 +52,9 @@ namespace EltaTo.Tests
 
 			Preferences.Set("webapplications", StoredTiles);
 			Launch();
+			Run("tap Dosages");
+			Assert.Equal(Server.BaseUrl + "/dosage", Assert.IsType<GalmerexWebViewController>(ScreenConsole.TopController()).Url);
+			Run("back");
 			Run("tap Discount Card");
 			Assert.Equal(1, (int)_tabs.SelectedIndex);
 			Run("tab 1");
