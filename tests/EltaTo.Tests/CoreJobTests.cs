@@ -6,6 +6,7 @@ using EltaTo.DataAccessLayer;
 using EltaTo.DataLayer;
 using EltaTo.Managers;
 using EltaTo.Models;
+using EltaTo.Server;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
 using Xunit;
@@ -69,6 +70,20 @@ namespace EltaTo.Tests
 
 			var zip = new PharmacySearchResponse(await WebApi.Pharmacy.Zip(78701));
 			Assert.All(zip.Results, r => Assert.Equal("TX", r.State));
+		}
+
+		[Fact]
+		public async Task RequestsWithoutTheServerGiveNoAnswer()
+		{
+			await WebApi.Configuration.Current();
+			await Server.DisposeAsync();
+			Server = await ServerHost.StartAsync(Path.Combine(DataFolder, "other"));
+
+			Assert.Null(await WebApi.UserDetails.Current());
+			Assert.Null(await WebApi.UserDetails.Update("{}"));
+			Assert.Null(await WebApi.Pharmacy.Search(41.8781, -87.6298));
+			Assert.Null(await WebApi.Transaction.Current("{}"));
+			Assert.Null(await WebApi.Log.Current("{}", "ref"));
 		}
 
 		[Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -123,7 +124,11 @@ namespace EltaTo.Tests
 
 			Assert.Contains("Call Wacker Drive Drugs?", Run("tap (312) 555-0102"));
 			Run("alert Call");
-			Run("tap Directions");
+			// On a device whose locale writes decimals with a comma.
+			var culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try { Run("tap Directions"); }
+			finally { CultureInfo.CurrentCulture = culture; }
 			Assert.Equal(new[] { "tel:3125550102", "http://maps.apple.com/?daddr=41.8789,-87.6359" }, UIApplication.SharedApplication.OpenedUrls.TakeLast(2));
 		}
 

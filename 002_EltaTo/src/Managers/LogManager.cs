@@ -217,15 +217,18 @@ namespace EltaTo.Managers
                     _isDirty = false;
                     _failSaveCount = 0;
                 }
-
-                // Logging the failure sets _isDirty again, so even after the cap the next Save
-                // still tries once more with this new entry.
-                Log(ex.Message, true);
+                else
+                {
+                    // Logging the failure sets _isDirty again, so the next Save retries with this
+                    // new entry.
+                    Log(ex.Message, true);
+                }
             }
         }
 
         /// <summary>
-        /// Sends the held entries to the log service as one generic log.
+        /// Sends the held entries to the log service as one generic log; throws when the service
+        /// does not take it.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<JObject> Upload(string reference)
@@ -238,7 +241,7 @@ namespace EltaTo.Managers
                 Module = Constants.APPLICATION_ID,
                 Type = "eventlog"
             };
-            return await WebApi.Log.Current(JsonConvert.SerializeObject(log), reference).ConfigureAwait(false);
+            return await WebApi.Log.Current(JsonConvert.SerializeObject(log), reference).ConfigureAwait(false) ?? throw new InvalidOperationException("The event log was not sent.");
         }
     }
 }

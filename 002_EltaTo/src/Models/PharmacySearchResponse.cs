@@ -29,9 +29,9 @@ namespace EltaTo.Models
         #region Public Properties
         public bool IsValid
         {
-            // Throws if _result is null or "status" is absent; the comparison ignores case, so
-            // "OK" and "ok" both count as valid.
-            get { return _result.Value<string>("status").ToLower().Equals("ok"); }
+            // False when the search failed (no _result) or "status" is absent; the comparison
+            // ignores case, so "OK" and "ok" both count as valid.
+            get { return _result?.Value<string>("status")?.ToLower().Equals("ok") == true; }
         }
         public SearchLocation Location
         {
@@ -208,16 +208,16 @@ namespace EltaTo.Models
             set { _longitude = value; }
         }
         /// <summary>
-        /// The nullable fields are formatted with the current culture, so a comma decimal separator
-        /// would produce an ambiguous "lat,long" pair.
+        /// The coordinates are formatted with the invariant culture, so the "lat,long" pair keeps
+        /// its point decimals whatever the device's locale.
         /// </summary>
         public string GoogleGeoLink
         {
-            get { return "http://maps.google.com/maps?daddr=" + _latitude + "," + _longitude; }
+            get { return string.Format(CultureInfo.InvariantCulture, "http://maps.google.com/maps?daddr={0},{1}", _latitude, _longitude); }
         }
         public string AppleGeoLink
         {
-            get { return "http://maps.apple.com/?daddr=" + _latitude + "," + _longitude; }
+            get { return string.Format(CultureInfo.InvariantCulture, "http://maps.apple.com/?daddr={0},{1}", _latitude, _longitude); }
         }
         /// <summary>
         /// Throws if _distance was never set; DistanceInMiles is the null-tolerant form.

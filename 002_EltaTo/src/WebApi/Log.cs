@@ -30,8 +30,8 @@ namespace EltaTo.WebApi
         public async static Task<JObject> Current(string baseUrl, string jsonValue, string reference, CancellationToken cancelToken)
         {
             var result = await BaseApi.Current.HttpRequest(UrlBuilder.Log, jsonValue, cancelToken).ConfigureAwait(false);
-            // HttpRequest returns null on failure, and JObject.Parse throws on it.
-            return JObject.Parse(result);
+            // HttpRequest returns null on failure, and so does this.
+            return result == null ? null : JObject.Parse(result);
         }
     }
 }

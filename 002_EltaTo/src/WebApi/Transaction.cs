@@ -29,9 +29,8 @@ namespace EltaTo.WebApi
         public async static Task<JObject> Current(string baseUrl, string jsonValue, CancellationToken cancelToken)
         {
             var results = await BaseApi.Current.HttpRequest(UrlBuilder.Transaction, jsonValue, cancelToken).ConfigureAwait(false);
-            // HttpRequest returns null on failure and JObject.Parse then throws; baseUrl is not
-            // used.
-            return JObject.Parse(results);
+            // HttpRequest returns null on failure, and so does this; baseUrl is not used.
+            return results == null ? null : JObject.Parse(results);
         }
     }
 }

@@ -29,8 +29,8 @@ namespace EltaTo.WebApi
         public async static Task<JObject> Current(string baseUrl, CancellationToken cancelToken)
         {
             var results = await BaseApi.Current.HttpRequest(UrlBuilder.UserDetails, cancelToken).ConfigureAwait(false);
-            // A null result from a failed request makes JObject.Parse throw.
-            return JObject.Parse(results);
+            // A failed request gives null.
+            return results == null ? null : JObject.Parse(results);
         }
 
         public async static Task<JObject> Update(string jsonValue)
@@ -44,8 +44,8 @@ namespace EltaTo.WebApi
         public async static Task<JObject> Update(string baseUrl, string jsonValue, CancellationToken cancelToken)
         {
             var results = await BaseApi.Current.HttpRequest(UrlBuilder.UserDetailsUpdate, jsonValue, cancelToken).ConfigureAwait(false);
-            // baseUrl is not used; a failed request leads to a parse exception here.
-            return JObject.Parse(results);
+            // baseUrl is not used; a failed request gives null.
+            return results == null ? null : JObject.Parse(results);
         }
     }
 }
