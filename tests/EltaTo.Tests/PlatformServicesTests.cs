@@ -25,6 +25,14 @@ namespace EltaTo.Tests
 			Settings.Current.UserDetail = Newtonsoft.Json.Linq.JObject.Parse("{\"DCUSERID_OUT\": 42}");
 			Settings.Current.NotificationToken = "token";
 
+			// Tracked before the user data is first sent.
+			AnalyticsManager.AnalyticsUserData = null;
+			AnalyticsManager.TrackAppPage("Home");
+			AnalyticsManager.TrackAppEvent(new AnalyticEvent(AnalyticEvent.Category.Tile, "All Drugs"));
+			var events = Microsoft.AppCenter.Analytics.Analytics.TrackedEvents;
+			Assert.Contains(events, e => e.Properties != null && e.Properties.TryGetValue("Page", out var page) && page == "Home page viewed by ");
+			Assert.Contains(events, e => e.Name == "Tile" && e.Properties["Label"] == "All Drugs");
+
 			AnalyticsManager.UpdateAnalyticsData();
 			AnalyticsManager.TrackAppEvent(new AnalyticEvent(AnalyticEvent.Category.Tile, "Dosages"));
 			AnalyticsManager.TrackAppException(new InvalidOperationException("boom"), true);

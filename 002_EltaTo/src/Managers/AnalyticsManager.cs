@@ -57,9 +57,8 @@ namespace EltaTo.Managers
         public static void TrackAppEvent(AnalyticEvent anEvent)
         {
             var eventData = AnalyticsEventDataFromEvent(anEvent);
-            // Reads the stored user data, so UpdateAnalyticsData must have run first or this
-            // indexer throws on the null dictionary.
-            var message = $"{anEvent.ToString()}: UserID = {AnalyticsUserData[(int)DataAttributeValue.Id]}";
+            // Reads the stored user data; the id is blank until UpdateAnalyticsData has run.
+            var message = $"{anEvent.ToString()}: UserID = {AnalyticsUserData?[(int)DataAttributeValue.Id]}";
             Current.Service.LogEvent(eventData);
         }
 
@@ -67,8 +66,8 @@ namespace EltaTo.Managers
         public static void TrackAppPage(string pageName)
         {
             var title = Constants.APPLICATION_ID;
-            // Same precondition: needs AnalyticsUserData set and holding an Id entry.
-            var message = $"{pageName} page viewed by {AnalyticsUserData[(int)DataAttributeValue.Id]}";
+            // The same: the id is blank until AnalyticsUserData is set.
+            var message = $"{pageName} page viewed by {AnalyticsUserData?[(int)DataAttributeValue.Id]}";
             Current.Service.TrackPage(title, message);
         }
 
