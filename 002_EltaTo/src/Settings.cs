@@ -553,9 +553,9 @@ namespace EltaTo
 			}
 			set
 			{
-				// The preference is written only when the value differs from the cache, avoiding
-				// redundant writes.
-				if(_pinValue != value)
+				// The preference is written only when the value differs from the stored one,
+				// avoiding redundant writes.
+				if(PinValue != value)
 				{
 					_pinValue = value;
 					Preferences.Set(KEY_PIN, value);
