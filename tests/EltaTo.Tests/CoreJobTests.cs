@@ -81,7 +81,6 @@ namespace EltaTo.Tests
 
 			Assert.Null(await WebApi.UserDetails.Current());
 			Assert.Null(await WebApi.UserDetails.Update("{}"));
-			Assert.Null(await WebApi.Pharmacy.Search(41.8781, -87.6298));
 			Assert.Null(await WebApi.Transaction.Current("{}"));
 			Assert.Null(await WebApi.Log.Current("{}", "ref"));
 		}

@@ -29,9 +29,9 @@ namespace EltaTo.Models
         #region Public Properties
         public bool IsValid
         {
-            // False when the search failed (no _result) or "status" is absent; the comparison
-            // ignores case, so "OK" and "ok" both count as valid.
-            get { return _result?.Value<string>("status")?.ToLower().Equals("ok") == true; }
+            // Throws if _result is null or "status" is absent; the comparison ignores case, so
+            // "OK" and "ok" both count as valid.
+            get { return _result.Value<string>("status").ToLower().Equals("ok"); }
         }
         public SearchLocation Location
         {

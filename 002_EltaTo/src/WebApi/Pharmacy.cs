@@ -31,7 +31,7 @@ namespace EltaTo.WebApi
         public async static Task<JObject> Result(string url, CancellationToken cancelToken)
         {
             var results = await BaseApi.Current.HttpRequest(url, cancelToken).ConfigureAwait(false);
-            return results == null ? null : JObject.Parse(results);
+            return JObject.Parse(results);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace EltaTo.WebApi
         public async static Task<JObject> Search(string baseUrl, double latitude, double longitude, CancellationToken cancelToken)
         {
             var results = await BaseApi.Current.HttpRequest(UrlBuilder.Pharmacy(latitude, longitude), cancelToken).ConfigureAwait(false);
-            return results == null ? null : JObject.Parse(results);
+            return JObject.Parse(results);
         }
 
         /// <summary>
@@ -55,8 +55,9 @@ namespace EltaTo.WebApi
         public async static Task<JObject> Zip(int zip, CancellationToken cancelToken)
         {
             var results = await BaseApi.Current.HttpRequest(UrlBuilder.PharmacyZip(zip), cancelToken).ConfigureAwait(false);
-            // A failed request gives null here, and null is returned.
-            return results == null ? null : JObject.Parse(results);
+            // A failed request gives null here and parsing throws instead of returning an empty
+            // result.
+            return JObject.Parse(results);
         }
     }
 }
