@@ -253,7 +253,8 @@ namespace EltaTo.iOS.Models
             string reference = DateTime.UtcNow.ToString("yyyyMMddHHmmss");
             try
             {
-                await LogManager.Current.Upload(reference);
+                if (await LogManager.Current.Upload(reference) == null)
+                    throw new InvalidOperationException("The event log was not sent.");
                 ShowMessage("Event log submitted", "Reference: " + reference);
             }
             catch (Exception)

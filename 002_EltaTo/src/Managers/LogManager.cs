@@ -227,8 +227,7 @@ namespace EltaTo.Managers
         }
 
         /// <summary>
-        /// Sends the held entries to the log service as one generic log; throws when the service
-        /// does not take it.
+        /// Sends the held entries to the log service as one generic log.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public async Task<JObject> Upload(string reference)
@@ -241,7 +240,7 @@ namespace EltaTo.Managers
                 Module = Constants.APPLICATION_ID,
                 Type = "eventlog"
             };
-            return await WebApi.Log.Current(JsonConvert.SerializeObject(log), reference).ConfigureAwait(false) ?? throw new InvalidOperationException("The event log was not sent.");
+            return await WebApi.Log.Current(JsonConvert.SerializeObject(log), reference).ConfigureAwait(false);
         }
     }
 }
