@@ -147,6 +147,16 @@ namespace EltaTo.Tests
 		}
 
 		[Fact]
+		public void AReusedRowShowsThePhoneAndDirectionsAgain()
+		{
+			var cell = new LocationCell(IntPtr.Zero);
+			cell.UpdateData(new PharmacySearchResult { Name = "No Phone Drugs", Address1 = "1 Main St", Phone = "" }, 0);
+			cell.UpdateData(new PharmacySearchResult { Name = "Wacker Drive Drugs", Address1 = "233 S Wacker Dr", Phone = "312-555-0102" }, 1);
+
+			Assert.All(cell.Subviews.OfType<UIButton>(), button => Assert.False(button.Hidden));
+		}
+
+		[Fact]
 		public void TheSearchOverlayShowsOnlyWhileTheFieldHasText()
 		{
 			Assert.DoesNotContain("[Search_Overlay]", Open());
